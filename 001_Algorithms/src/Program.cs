@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
 using System.Linq;
-using Telreria_tools;
+using Atsumic_tools;
 using Time_mesure;
 
 namespace Algorithms

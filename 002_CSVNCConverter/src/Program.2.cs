@@ -12,7 +12,7 @@ namespace CSVNC_Converter
     /// <summary>
     /// Entry point for converting a CSV height grid into an NC program.
     /// </summary>
-    public class Program
+    public partial class Program
     {
         [STAThread]
         static public void Main(Algorithms.analyze_props file_trans_prop)
@@ -52,13 +52,6 @@ namespace CSVNC_Converter
             byte[,] binary_input = new byte[input_data.GetLength(0), input_data.GetLength(1)];
             int resolution = (int)file_trans_prop.pixel_to_abslute_length_ratio;
             Algorithms.Program.hight_array_to_nc_program(input_data, file_trans_prop, "_result");
-        }
-
-        public static byte[] ImageToByteArray(Image img)
-        {
-            ImageConverter converter = new ImageConverter();
-            byte[] imgByte = (byte[])converter.ConvertTo(img, typeof(byte[]));
-            return imgByte;
         }
 
         /// <summary>
@@ -246,11 +239,11 @@ namespace CSVNC_Converter
 
                             int return_work_x_pointer = 0;
                             int return_work_y_pointer = 0;
-                            // Both arrays are passed by ref and the tracer's end position becomes
+                            // The array is passed by ref and the tracer's end position becomes
                             // the reference point for the next search. The loop ends only once no
                             // negative cell remains, so each trace must clear the cells it covers
                             // or the loop never exits.
-                            List<string> work_points = Algorithms.Program.point_tracer(ref roughing_height_array_low_resolution, ref roughing_height_array_high_resolution, maker_h, maker_w, work_prop2, ref return_work_y_pointer, ref return_work_x_pointer);
+                            List<string> work_points = Algorithms.Program.point_tracer(ref roughing_height_array_low_resolution, maker_h, maker_w, work_prop2, output_file_name, out return_work_y_pointer, out return_work_x_pointer);
                             x_pointer = return_work_x_pointer;
                             y_pointer = return_work_y_pointer;
                             foreach (string val in work_points)
@@ -323,7 +316,7 @@ namespace CSVNC_Converter
 
                     int return_work_x_pointer = 0;
                     int return_work_y_pointer = 0;
-                    List<string> work_points = Algorithms.Program.point_tracer(ref binary_input, ref cut_mark, maker_h, maker_w, work_prop, ref return_work_y_pointer, ref return_work_x_pointer);
+                    List<string> work_points = Algorithms.Program.point_tracer(ref binary_input, maker_h, maker_w, work_prop, output_file_name, out return_work_y_pointer, out return_work_x_pointer);
                     x_pointer = return_work_x_pointer;
                     y_pointer = return_work_y_pointer;
                     foreach (string val in work_points)

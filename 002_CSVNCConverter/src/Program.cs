@@ -16,11 +16,11 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.IO;
 using System.Drawing.Text;
-using Telreria_tools;
+using Atsumic_tools;
 
 namespace CSVNC_Converter
 {
-    class Program
+    partial class Program
     {
         /// <summary>
         /// Holds every conversion setting, plus the grid size and mm-per-cell scale that Main fills

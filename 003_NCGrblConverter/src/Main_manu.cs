@@ -5,7 +5,6 @@ using System.Data;
 using Atsumic_tools;
 using System.Reflection;
 using Algorithms;
-using Algorithms.line_detection_tools;
 
 
 namespace NCGrbl_Converter

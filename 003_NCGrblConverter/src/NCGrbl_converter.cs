@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using System.IO;
 using System.Data;
 using Algorithms;
-using Algorithms.line_detection_tools;
 
 
 namespace NCGrbl_Converter
