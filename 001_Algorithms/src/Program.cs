@@ -381,7 +381,7 @@ namespace Algorithms
 
             // The name puts a space before ".nc". Other tools that look for this file must use the
             // same name.
-            string nc_tbl_file_name = file_trans_prop.output_folder_path + "\\" + file_trans_prop.file_name + output_file_name + " .nc";
+            string nc_tbl_file_name = System.IO.Path.Combine(file_trans_prop.output_folder_path, file_trans_prop.file_name + output_file_name + " .nc");
             CSV_DataTable_tools.ConvertDataTableToCsv(nc_tbl, nc_tbl_file_name, false, false);
 
             if (file_trans_prop.time_limitter)

@@ -331,7 +331,7 @@ namespace CSVNC_Converter
             // passes ran, with roughing first.
             DataTable dt_out = Algorithms.Program.list_list_to_datatable(points);
 
-            string save_file_name = work_prop.output_folder_path + "\\" + work_prop.file_name + output_file_name + " .nc";
+            string save_file_name = Path.Combine(work_prop.output_folder_path, work_prop.file_name + output_file_name + " .nc");
             CSV_DataTable_tools.ConvertDataTableToCsv(dt_out, save_file_name, false, false);
         }
     }

@@ -461,7 +461,7 @@ namespace CSVNC_Converter
             DataTable output_dt = list_list_to_datatable(output_list);
 
             // The file is named after the input CSV plus the suffix, inside the output folder.
-            string output = active_prop.output_folder_path + @"\" + active_prop.file_name + output_file_name + " .nc";
+            string output = Path.Combine(active_prop.output_folder_path, active_prop.file_name + output_file_name + " .nc");
             CSV_DataTable_tools.ConvertDataTableToCsv(output_dt, output);
         }
 

@@ -525,7 +525,7 @@ namespace NCGrbl_Converter
                 }
 
                 // The output is written as "<input name>_result.nc" inside the chosen folder.
-                string output_str = this_prop.output_folder_path+"\\"+this_prop.file_name + "_result.nc";
+                string output_str = Path.Combine(this_prop.output_folder_path, this_prop.file_name + "_result.nc");
                 CSV_DataTable_tools.ConvertDataTableToCsv(outpput_data_table, output_str, false, false);
                 #endregion
             }
