@@ -205,16 +205,15 @@ namespace NCGrbl_Converter
                     while (true)
                     {
                         #region　先に制御無し
-                        // The && terms bind before ||. A line with none of '#', WHILE, END or GOTO
-                        // is copied unchanged, but any line with IF always goes on to be
-                        // evaluated.
-                        bool control_sentence_flag = true;
+                        // A line with none of '#', WHILE, END, GOTO or IF is copied unchanged; any
+                        // line with IF always goes on to be evaluated.
+                        bool control_sentence_flag = false;
                         if (now_line.Contains("#") == false && now_line.Contains("WHILE") == false
                             && now_line.Contains("END") == false && now_line.Contains("GOTO") == false
-                            || now_line.Contains("IF")
+                            && now_line.Contains("IF") == false
                             )
                         {
-                            control_sentence_flag = false;
+                            control_sentence_flag = true;
                         }
                         if (control_sentence_flag)
                         {
@@ -516,8 +515,9 @@ namespace NCGrbl_Converter
                     DataRow wdr = outpput_data_table.NewRow();
 
                     // ".0000" is stripped from every output line, so whole values print as
-                    // integers, for example "X10.0000" becomes "X10".
-                    string outline_puls = outline.Replace("M3", "M03 ");
+                    // integers, for example "X10.0000" becomes "X10". Only a bare M3 becomes
+                    // "M03 ", so M30 stays.
+                    string outline_puls = Regex.Replace(outline, @"M3(?!\d)", "M03 ");
                     outline_puls = outline_puls.Replace(".0000", "");
 
                     wdr[0] = outline_puls;
