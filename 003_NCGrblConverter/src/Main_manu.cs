@@ -98,6 +98,7 @@ namespace NCGrbl_Converter
 
         private void Main_manu_DragDrop(object sender, DragEventArgs e)
         {
+            if (e.Data.GetDataPresent(DataFormats.FileDrop)) e.Effect = DragDropEffects.Copy;
 
         }
     }
