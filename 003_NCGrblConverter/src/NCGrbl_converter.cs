@@ -236,8 +236,7 @@ namespace NCGrbl_Converter
                             string[] sp = now_line.Split(new string[] { "DO" }, StringSplitOptions.None);
                             repeat_number = int.Parse(sp[1]);
                             // END jumps back to this index, and lcb++ resumes at the first body
-                            // line. The WHILE line itself is not re-run, so the body always
-                            // executes once before the condition is first tested at END.
+                            // line. The condition is tested here first and again at END.
                             while_start[repeat_number] = lcb;
 
                             int braket_start_index0 = braket_start_index(now_line) + 1;
@@ -260,6 +259,11 @@ namespace NCGrbl_Converter
                             // The text is stored with '#' references unresolved, so END re-reads
                             // the variables on every pass.
                             while_conditional_expression[repeat_number] = due_ex_str;
+                            // False at entry: execution goes on after the matching ENDn.
+                            if (!string_to_num.string_conditional_exp_calc(due_ex_str.Contains("#") ? variable_to_num(due_ex_str) : due_ex_str))
+                            {
+                                lcb = str_line_data_list.IndexOf("END" + repeat_number, lcb);
+                            }
                             break;
                             #endregion
                         }
@@ -445,7 +449,7 @@ namespace NCGrbl_Converter
 
                                 #region NC関数演算の場合は対応する演算を行う
                                 string func_str = "";
-                                string[] NC_function = new string[] { "SQRT", "ABS", "SIN", "COS", "TAN", "ATAN", "FIX", "FUP" };
+                                string[] NC_function = new string[] { "SQRT", "ABS", "SIN", "COS", "ATAN", "TAN", "FIX", "FUP" };
                                 bool function_use = false;
                                 foreach (string function in NC_function)
                                 {

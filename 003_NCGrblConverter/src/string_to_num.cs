@@ -170,12 +170,11 @@ namespace NCGrbl_Converter
         /// <returns></returns>
         static private string Arithmetic_calclater(string input_str)
         {
-            // The operators are applied in passes: every '*' first, then '/', '+' and '-'. Each
-            // pass works left to right.
+            // The operators are applied in passes: '*' and '/' together first, then '+' and '-'.
+            // Each pass works left to right.
             string replace_input_str = input_str.Replace(" ", "");
             string wait_output_str = replace_input_str;
             wait_output_str = string_operation(wait_output_str, "*");
-            wait_output_str = string_operation(wait_output_str, "/");
             wait_output_str = string_operation(wait_output_str, "+");
             wait_output_str = string_operation(wait_output_str, "-");
 
@@ -205,8 +204,8 @@ namespace NCGrbl_Converter
                     break;
 
                 case "SIN":
-                    // SIN, COS and TAN take degrees, for example SIN[30] gives 0.5000. ATAN
-                    // returns Math.Atan's radians unchanged.
+                    // SIN, COS and TAN take degrees and ATAN gives them, for example SIN[30]
+                    // gives 0.5000 and ATAN[1] 45.0000.
                     calc_function_result = Math.Sin(convert_double * (Math.PI / 180));
                     break;
 
@@ -219,15 +218,15 @@ namespace NCGrbl_Converter
                     break;
 
                 case "ATAN":
-                    calc_function_result = Math.Atan(convert_double);
+                    calc_function_result = Math.Atan(convert_double) * (180 / Math.PI);
                     break;
 
                 case "FIX":
-                    calc_function_result = Math.Ceiling(convert_double);
+                    calc_function_result = Math.Truncate(convert_double);
                     break;
 
                 case "FUP":
-                    calc_function_result = Math.Floor(convert_double);
+                    calc_function_result = Math.Sign(convert_double) * Math.Ceiling(Math.Abs(convert_double));
                     break;
 
                 default:
@@ -357,14 +356,16 @@ namespace NCGrbl_Converter
 
                 double forward_value= double.NaN;
                 double back_value= double.NaN;
-                string before_calc = term_operater_term_extractar(output_str, operater, out forward_value, out back_value);
+                // The '*' pass also takes '/', whichever comes first.
+                string this_operater = operater == "*" && output_str.IndexOf("/") >= 0 && (output_str.IndexOf("*") < 0 || output_str.IndexOf("/") < output_str.IndexOf("*")) ? "/" : operater;
+                string before_calc = term_operater_term_extractar(output_str, this_operater, out forward_value, out back_value);
 
                 if (before_calc == "")
                     loop_flag = false;
 
                 if (loop_flag)
                 {
-                    var calc_result = Calc<double>(string.Format("{0}{1}{2}", forward_value,operater, back_value), forward_value, back_value);
+                    var calc_result = Calc<double>(string.Format("{0}{1}{2}", forward_value,this_operater, back_value), forward_value, back_value);
                     string after_calc_str = calc_result.ToString("F4");
 
                     // When a negative left operand yields a non-negative result, a '+' is kept so
