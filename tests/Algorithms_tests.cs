@@ -106,6 +106,18 @@ namespace Tests
         }
 
         [Fact]
+        public void Tool_compensation_counts_tool_and_distance_in_cells_in_both_versions()
+        {
+            var grid = new double[12, 12];
+            for (int h = 2; h < 4; h++) for (int w = 2; w < 5; w++) grid[h, w] = -1.5;
+            grid[8, 8] = -1;
+
+            var result = Algorithms.Program.tool_diamater_comp_method(grid, new analyze_props { tool_diamater = 8, pixel_to_abslute_length_ratio = 2 });
+            var result_002 = CSVNC_Converter.Program.tool_diamater_comp_method(grid, new CSVNC_Converter.Program.analyze_props { tool_diamater = 8, pixel_to_abslute_length_ratio = 2 });
+            Assert.Equal(new double[] { 0, 0, 0, 0 }, new[] { result[3, 3], result[8, 8], result_002[3, 3], result_002[8, 8] });
+        }
+
+        [Fact]
         public void Output_image_writes_grey_levels_and_its_bytes_read_back()
         {
             string path = Path.Combine(Helpers.New_folder(), "grey.png");

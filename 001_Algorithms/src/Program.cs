@@ -2569,9 +2569,8 @@ namespace Algorithms
                         {
                             for (int _w = left; _w < right; _w++)
                             {
-                                // The offset is scaled to mm but compared with a radius in pixels.
-                                // The two agree only when the ratio is 1.
-                                var one_pixdistance = Math.Sqrt(Math.Pow(w- _w,2) + Math.Pow(h- _h,2)) * this_prop.pixel_to_abslute_length_ratio;
+                                // The offset and the radius are both in pixels.
+                                var one_pixdistance = Math.Sqrt(Math.Pow(w- _w,2) + Math.Pow(h- _h,2));
                                 if (one_pixdistance < dist_from_max)
                                 {
                                     if ( max < input_arr[_h, _w])

@@ -796,10 +796,9 @@ namespace CSVNC_Converter
                         {
                             for (int scan_y = start_x; scan_y < end_x; scan_y++)
                             {
-                                // Distance to the window cell, scaled by
-                                // pixel_to_abslute_length_ratio; only cells under scan_range are
-                                // counted.
-                                double tool_rad = Math.Sqrt(Math.Pow(x - scan_y, 2) + Math.Pow(y - scan_x, 2)) * this_prop.pixel_to_abslute_length_ratio;
+                                // Distance to the window cell in cells; only cells under
+                                // scan_range are counted.
+                                double tool_rad = Math.Sqrt(Math.Pow(x - scan_y, 2) + Math.Pow(y - scan_x, 2));
                                 if (tool_rad < scan_range)
                                 {
                                     if (max_h < input_arr[scan_x, scan_y])
