@@ -603,8 +603,9 @@ namespace CSVNC_Converter
                         next_target_h--;
                         break;
                 }
-                // Every step, including the final stay, cuts the new cell one more pass.
-                next_destination = count_removed_plain(ref absolute_hight_array, ref removed_height_array, next_target_h, next_target_w, ref this_mem);
+                // Every step cuts the new cell one more pass; the final stay cuts nothing.
+                if (!end_flag)
+                    next_destination = count_removed_plain(ref absolute_hight_array, ref removed_height_array, next_target_h, next_target_w, ref this_mem);
 
                 // When the direction or Z changes, the previous run is over, so its last move is
                 // written. For example, three steps right at one Z followed by a turn write only
