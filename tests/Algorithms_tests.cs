@@ -45,6 +45,21 @@ namespace Tests
         }
 
         [Fact]
+        public void Straight_run_is_merged_only_between_level_steps()
+        {
+            var grid = new double[8, 8];
+            double[] row = { 0, -1, -1, -0.5, -0.5, -0.5, 0, 0 };
+            for (int w = 0; w < 8; w++) grid[3, w] = row[w];
+            var props = Props(Helpers.New_folder());
+            props.width = props.height = 8;
+            props.one_pass_depth = 1;
+            Algorithms.Program.hight_array_to_nc_program(grid, props, "_result");
+
+            var moves = File.ReadAllLines(Path.Combine(props.output_folder_path, "grid_result .nc")).Where(l => l.StartsWith("G01 X"));
+            Assert.Equal(new[] { "G01 X5.0000 Y3.0000 Z-0.5000 F300", "G01 X3.0000 Y3.0000 Z-0.5000 F300", "G01 X2.0000 Y3.0000 Z-1.0000 F100", "G01 X1.0000 Y3.0000 Z-1.0000 F300" }, moves);
+        }
+
+        [Fact]
         public void Laser_pointing_fires_and_waits_at_each_point_and_writing_uses_M04()
         {
             var props = Props(Helpers.New_folder());

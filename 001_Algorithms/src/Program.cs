@@ -2066,9 +2066,9 @@ namespace Algorithms
                         var temp_theta_next = Convert.ToDouble(result_tbl_for_reward.Rows[result_tbl_for_reward.Rows.IndexOf(temp_dr) + 1]["theta"].ToString());
                         var temp_phi_next = Convert.ToDouble(result_tbl_for_reward.Rows[result_tbl_for_reward.Rows.IndexOf(temp_dr) + 1]["phi"].ToString());
                         // A point is skipped when its heading matches the next point's within
-                        // 0.001 and its own slope is flat. Collinear level moves merge into one
-                        // G01. Laser passes keep every point.
-                        if (Math.Abs(temp_theta - temp_theta_next) < 0.001 && Math.Abs(temp_phi) < 0.001)
+                        // 0.001 and the slopes into and out of it are flat. Collinear level moves
+                        // merge into one G01. Laser passes keep every point.
+                        if (Math.Abs(temp_theta - temp_theta_next) < 0.001 && Math.Abs(temp_phi) < 0.001 && Math.Abs(temp_phi_next) < 0.001)
                         {
                             if (!isPointing)
                             {

@@ -547,12 +547,14 @@ namespace CSVNC_Converter
             int next_target_h = start_h;
             int next_target_w = start_w;
 
-            // Z of the last recorded move; a change in it forces the pending move to be written.
-            double nowtlayer_z = absolute_hight_array[start_h, start_w];
+            // Z of the last recorded move, starting at the plunge; a change in it forces the
+            // pending move to be written.
+            double nowtlayer_z = removed_height_array[start_h, start_w];
 
             // The pending G1 move; it is held back so that a straight run at one Z is written as
-            // one move to its end.
+            // one move to its end. Only a level pending move may be merged into the next step.
             string move_C = "";
+            bool move_C_level = true;
             // Starts as 5, the code for staying in place.
             int last_dir = 5;
             while (!end_flag)
@@ -607,10 +609,10 @@ namespace CSVNC_Converter
                 if (!end_flag)
                     next_destination = count_removed_plain(ref absolute_hight_array, ref removed_height_array, next_target_h, next_target_w, ref this_mem);
 
-                // When the direction or Z changes, the previous run is over, so its last move is
-                // written. For example, three steps right at one Z followed by a turn write only
-                // the third step.
-                if (Direction != last_dir || next_destination != nowtlayer_z)
+                // When the direction or Z changes, or the pending move itself changed Z, the
+                // previous run is over, so its last move is written. For example, three steps
+                // right at one Z followed by a turn write only the third step.
+                if (Direction != last_dir || next_destination != nowtlayer_z || !move_C_level)
                 {
                     scripts.Add(move_C);
                 }
@@ -630,6 +632,7 @@ namespace CSVNC_Converter
 
                     string move_all = G + " " + Xx + " " + Yy + " " + Zz + " " + F;
                     last_dir = Direction;
+                    move_C_level = next_destination == nowtlayer_z;
                     nowtlayer_z = next_destination;
 
                     move_C = move_all;
