@@ -25,9 +25,9 @@ namespace Tests
             return new analyze_props { output_folder_path = folder, file_name = "grid", width = 10, height = 10, width_length_mm = 10, pixel_to_abslute_length_ratio = 1, particle_size = 100, one_pass_depth = 0.5, spindle_rpm = 1000, x_y_move_speed = 300, z_lower_speed = 100, z_raise_hight = 2, tool_diamater = 1, laser_stop_time = 0.5 };
         }
 
-        static string[] Result(analyze_props props, string suffix)
+        static string[] Result(analyze_props props, string suffix, double[,] grid = null)
         {
-            Algorithms.Program.hight_array_to_nc_program(Grid(), props, suffix);
+            Algorithms.Program.hight_array_to_nc_program(grid ?? Grid(), props, suffix);
             return File.ReadAllLines(Path.Combine(props.output_folder_path, "grid" + suffix + " .nc"));
         }
 
@@ -53,9 +53,7 @@ namespace Tests
             var props = Props(Helpers.New_folder());
             props.width = props.height = 8;
             props.one_pass_depth = 1;
-            Algorithms.Program.hight_array_to_nc_program(grid, props, "_result");
-
-            var moves = File.ReadAllLines(Path.Combine(props.output_folder_path, "grid_result .nc")).Where(l => l.StartsWith("G01 X"));
+            var moves = Result(props, "_result", grid).Where(l => l.StartsWith("G01 X"));
             Assert.Equal(new[] { "G01 X5.0000 Y3.0000 Z-0.5000 F300", "G01 X3.0000 Y3.0000 Z-0.5000 F300", "G01 X2.0000 Y3.0000 Z-1.0000 F100", "G01 X1.0000 Y3.0000 Z-1.0000 F300" }, moves);
         }
 
