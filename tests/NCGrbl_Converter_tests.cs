@@ -30,11 +30,11 @@ namespace Tests
         }
 
         [Fact]
-        public void Fix_fup_atan_left_to_right_products_and_while_false_at_entry()
+        public void Fix_fup_atan_left_to_right_products_unset_variables_and_while_false_at_entry()
         {
-            var lines = Convert("G90", "#1=FIX[2.7]", "#2=FUP[-1.2]", "G01 X#1 Y#2", "#3=ATAN[1]", "#4=8/2*2", "G01 X#3 Y#4",
+            var lines = Convert("G90", "#1=FIX[2.7]", "#2=FUP[-1.2]", "G01 X#1 Y#2", "#3=ATAN[1]", "#4=8/2*2", "#6=#6+1", "G01 X#3 Y#4 Z#6",
                 "#5=9", "WHILE[#5LT5]DO1", "G01 Z#5", "#5=#5+1", "END1", "M30");
-            Assert.Equal(new[] { "G90", "G01X2Y-2", "G01X45Y8", "M30" }, lines);
+            Assert.Equal(new[] { "G90", "G01X2Y-2", "G01X45Y8Z1", "M30" }, lines);
         }
 
         static Form Window(string path)

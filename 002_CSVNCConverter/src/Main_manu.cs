@@ -15,7 +15,7 @@ namespace CSVNC_Converter
         private void dir_pick_Click(object sender, EventArgs e)
         {
             FolderBrowserDialog dialog = new FolderBrowserDialog();
-            dialog.SelectedPath = Assembly.GetExecutingAssembly().Location;
+            dialog.SelectedPath = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 
             if (dialog.ShowDialog() == DialogResult.OK)
             {
@@ -26,7 +26,7 @@ namespace CSVNC_Converter
         private void file_pick_Click(object sender, EventArgs e)
         {
             OpenFileDialog dialog = new OpenFileDialog();
-            dialog.InitialDirectory = Assembly.GetExecutingAssembly().Location;
+            dialog.InitialDirectory = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             dialog.Filter = "CSVファイル(*.csv)|*.csv";
             dialog.Title = "変換するCSVファイルを選択してください";
 

@@ -22,7 +22,7 @@ namespace NCGrbl_Converter
             FolderBrowserDialog dialog = new FolderBrowserDialog();
 
             /* 初期位置は実行ファイルの場所 */
-            dialog.SelectedPath = Assembly.GetExecutingAssembly().Location;
+            dialog.SelectedPath = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 
             /*ダイアログを表示し、選択してもらった結果がOKだった場合のみ以下の処理を行う 分からなかったらネットで調べて*/
             if (dialog.ShowDialog() == DialogResult.OK)
@@ -35,7 +35,7 @@ namespace NCGrbl_Converter
         private void file_pick_Click(object sender, EventArgs e)
         {/* エクスプローラっぽいファイルを選択できるダイアログ */
             OpenFileDialog dialog = new OpenFileDialog();
-            dialog.InitialDirectory = Assembly.GetExecutingAssembly().Location;
+            dialog.InitialDirectory = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             dialog.Filter = "NCプログラムファイル(*.nc)|*.nc";
             dialog.Title = "変換するNCプログラムファイルを選択してください";
 

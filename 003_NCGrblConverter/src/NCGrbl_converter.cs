@@ -251,8 +251,8 @@ namespace NCGrbl_Converter
                             due_ex_str = due_ex_str.Replace("LE", "<=");
                             due_ex_str = due_ex_str.Replace("GT", ">");
                             due_ex_str = due_ex_str.Replace("GE", ">=");
-                            due_ex_str = due_ex_str.Replace("OR", "|");
                             due_ex_str = due_ex_str.Replace("XOR", "^");
+                            due_ex_str = due_ex_str.Replace("OR", "|");
                             due_ex_str = due_ex_str.Replace("AND", "&");
                             due_ex_str = due_ex_str.Replace("[", "(");
                             due_ex_str = due_ex_str.Replace("]", ")");
@@ -281,8 +281,8 @@ namespace NCGrbl_Converter
                             due_ex_str = due_ex_str.Replace("LE", "<=");
                             due_ex_str = due_ex_str.Replace("GT", ">");
                             due_ex_str = due_ex_str.Replace("GE", ">=");
-                            due_ex_str = due_ex_str.Replace("OR", "|");
                             due_ex_str = due_ex_str.Replace("XOR", "^");
+                            due_ex_str = due_ex_str.Replace("OR", "|");
                             due_ex_str = due_ex_str.Replace("AND", "&");
                             due_ex_str = due_ex_str.Replace("[", "(");
                             due_ex_str = due_ex_str.Replace("]", ")");

@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 using System.Linq;
 
 
@@ -277,6 +277,9 @@ namespace NCGrbl_Converter
             string wait_output_str = "";
             double get_forward_value = double.NaN;
             double get_back_value = double.NaN;
+            // The operands are kept as they are written, so the caller finds the term in its text.
+            string forward_str = "";
+            string back_str = "";
             if (operater_location >= 1)
             {
                 // Walks left while the text still parses as a number or starts with '-', so a
@@ -289,11 +292,13 @@ namespace NCGrbl_Converter
                     if (!isnum_test && wtf_substr.Substring(0, 1) != "-")
                     {
                         i++;
-                        get_forward_value = double.Parse(input_str.Substring(i, operater_location - i));
+                        forward_str = input_str.Substring(i, operater_location - i);
+                        get_forward_value = double.Parse(forward_str);
                         break;
                     }
                     else if (isnum_test && i == 0)
                     {
+                        forward_str = wtf_substr;
                         get_forward_value = double.Parse(wtf_substr);
                         break;
                     }
@@ -315,16 +320,18 @@ namespace NCGrbl_Converter
                     if (!isnum_test& isnum_test2)
                     {
                         i--;
-                        get_back_value = double.Parse(input_str.Substring(ending_operater_location + 1, Math.Abs(ending_operater_location - i)));
+                        back_str = input_str.Substring(ending_operater_location + 1, Math.Abs(ending_operater_location - i));
+                        get_back_value = double.Parse(back_str);
                         break;
                     }
                     else if (isnum_test && i == input_str.Length - 1)
                     {
+                        back_str = wtf_substr;
                         get_back_value = double.Parse(wtf_substr);
                         break;
                     }
                 }
-                wait_output_str = get_forward_value.ToString("F4") + search_operarter + get_back_value.ToString("F4");
+                wait_output_str = forward_str + search_operarter + back_str;
             }
 
             forward_value = get_forward_value;
