@@ -239,7 +239,10 @@ namespace CSVNC_Converter
                             }
 
                             // The shallowest cell sets the block's depth, so the coarse layer
-                            // never cuts below any cell in the block.
+                            // never cuts below any cell in the block; a cell above 0 leaves
+                            // nothing to rough off.
+                            if (max_z > 0)
+                                max_z = 0;
                             rough_absolute_hight_array[h, w] = max_z;
                             rough_removed_depth_array[h, w] = min_removed_z;
 
@@ -255,9 +258,9 @@ namespace CSVNC_Converter
                                 {
                                     // Takes the coarse cut out of every cell in the block, e.g.
                                     // cells -3 and -5 with max -3 become 0 and -2 for later
-                                    // passes.
+                                    // passes, which start from the rough layer's depth.
                                     absolute_hight_array[I_h, I_w] -= max_z;
-                                    removed_depth_array[I_h, I_w] = min_removed_z;
+                                    removed_depth_array[I_h, I_w] = hight_new_scale;
                                 }
                             }
                         }
@@ -393,9 +396,9 @@ namespace CSVNC_Converter
 
                     double max_dist = double.MinValue;
                     long hp_count = 0;
-                    for (int w = 0; w < active_prop.width - 1; w++)
+                    for (int w = 0; w < active_prop.width; w++)
                     {
-                        for (int h = 0; h < active_prop.height - 1; h++)
+                        for (int h = 0; h < active_prop.height; h++)
                         {
                             //その場所が掘る部分であれば、
                             double removed_d = absolute_hight_array[h, w];
