@@ -57,6 +57,25 @@ namespace Tests
             Assert.Equal(new[] { "G01 X5.0000 Y3.0000 Z-0.5000 F300", "G01 X3.0000 Y3.0000 Z-0.5000 F300", "G01 X2.0000 Y3.0000 Z-1.0000 F100", "G01 X1.0000 Y3.0000 Z-1.0000 F300" }, moves);
         }
 
+        static double[,] Rows(params double[][] rows)
+        {
+            var grid = new double[rows.Length, rows[0].Length];
+            for (int h = 0; h < rows.Length; h++) for (int w = 0; w < rows[0].Length; w++) grid[h, w] = rows[h][w];
+            return grid;
+        }
+
+        [Fact]
+        public void A_cut_left_by_a_return_is_kept_and_a_dead_end_with_layers_left_climbs_in_place()
+        {
+            var props = Props(Helpers.New_folder());
+            props.width = props.height = 5;
+            var kept = Result(props, "_result", Rows(new double[] { 0, 0, 0, 0, 0 }, new[] { 0, -1.5, -0.5, -1, 0 }, new[] { 0, -0.5, -0.5, 0, 0 }, new[] { 0, -1, -2, -1.5, 0 }, new double[] { 0, 0, 0, 0, 0 }));
+            Assert.Contains(kept, l => l.StartsWith("G01 X3.0000 Y1.0000 Z-1.0000"));
+
+            var climbed = Result(props, "_result", Rows(new double[] { 0, 0, 0, 0, 0 }, new[] { 0, 0, -0.5, -3, 0 }, new[] { 0, -0.5, -3, 0, 0 }, new[] { 0, -1, -1.5, 0, 0 }, new double[] { 0, 0, 0, 0, 0 }));
+            Assert.DoesNotContain(climbed, l => l.Contains("Z2.0000 F"));
+        }
+
         [Fact]
         public void Laser_pointing_fires_and_waits_at_each_point_and_writing_uses_M04()
         {

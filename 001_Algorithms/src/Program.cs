@@ -199,7 +199,7 @@ namespace Algorithms
 
 
 
-                                var max_dist = Double.MinValue;
+                                var max_dist = Double.MaxValue;
                                 long start_count = 0;
                                 for (int w = 0; w < parm_set.width - 1; w++)
                                 {
@@ -211,11 +211,11 @@ namespace Algorithms
 
                                             // The square root of a Manhattan distance keeps the
                                             // same ordering as the distance itself, so only its
-                                            // rank matters. Rows are added only when a new largest
+                                            // rank matters. Rows are added only when a new smallest
                                             // is found.
                                             double dist = Math.Sqrt(Math.Abs(w - last_width) + Math.Abs(h - last_height));
 
-                                            if (max_dist < dist)
+                                            if (dist < max_dist)
                                             {
                                                 var addro = dist_tbl.NewRow();
                                                 addro["X"] = w;
@@ -238,8 +238,8 @@ namespace Algorithms
                                 else
                                 {
                                     Console.WriteLine("Remaining quantity : " + start_count.ToString());
-                                    // After the scan, the smallest logged distance is always the
-                                    // first negative cell found, in column-major order.
+                                    // After the scan, the smallest logged distance is the
+                                    // negative cell nearest the last position.
                                     var select_row = dist_tbl.Select("dist = MIN(dist)");
 
                                     var nx = int.Parse(select_row[0]["X"].ToString());
@@ -295,11 +295,11 @@ namespace Algorithms
 
 
 
-                    var max_dist = Double.MinValue;
+                    var max_dist = Double.MaxValue;
                     long start_count = 0;
-                    for (int w = 0; w < file_trans_prop.width-1; w++) 
+                    for (int w = 0; w < file_trans_prop.width; w++) 
                     { 
-                        for (int h = 0; h < file_trans_prop.height-1; h++)
+                        for (int h = 0; h < file_trans_prop.height; h++)
                         {
                             if (minus_array[h,w]<0)
                             {
@@ -307,7 +307,7 @@ namespace Algorithms
 
                                 double dist = Math.Sqrt(Math.Abs(w-last_width)+Math.Abs(h-last_height));
 
-                                if (max_dist<dist)
+                                if (dist<max_dist)
                                 {
                                     var addro = dist_tbl.NewRow();
                                     addro["X"] = w;
@@ -1267,13 +1267,12 @@ namespace Algorithms
                                         sorted_datatable = dir_tbl_tmp;
 
                                         var dir_tbl_select_tmp = dir_tbl.Copy();
-                                        // Only rows with the same priority as row 0 of the
-                                        // unsorted dir_tbl are kept, which leaves row 0 and its
-                                        // equals. Among those, the highest Z wins, or for laser
-                                        // passes the highest Y.
-                                        var comparison_priority = int.Parse(dir_tbl_select_tmp.Rows[0]["Priority"].ToString());
+                                        // Only rows with the highest priority are kept. Among
+                                        // those, the highest Z wins, or for laser passes the
+                                        // highest Y.
+                                        var comparison_priority = int.Parse(dirKing[0]["Priority"].ToString());
 
-                                        for (int i = dir_tbl_select_tmp.Rows.Count - 1; i > 0; i--)
+                                        for (int i = dir_tbl_select_tmp.Rows.Count - 1; i >= 0; i--)
                                         {
                                             var evaluation = int.Parse(dir_tbl_select_tmp.Rows[i]["Priority"].ToString());
                                             if (evaluation != comparison_priority)
@@ -1377,7 +1376,7 @@ namespace Algorithms
                                     var hit_res2 = "Z <= " + next_z.ToString();
 
 
-                                    res2 = pass_per_row.Copy();
+                                    res3 = pass_per_row.Copy();
                                     if (res3.Select(hit_res2).Count() == 0)
                                     {
                                         only_horizontal_clean_isTarget = true;
@@ -1388,9 +1387,10 @@ namespace Algorithms
                                     }
                                 }
 
-                                // A found direction means the head has already moved, so the rest
-                                // of this iteration, which handles dead ends, is skipped.
-                                if (dirction_cnt > 0)
+                                // A found direction or a step down at this cell means the head has
+                                // already moved, so the rest of this iteration, which handles dead
+                                // ends, is skipped.
+                                if (dirction_cnt > 0 || loop_next)
                                 {
                                     continue;
                                 }
@@ -1513,7 +1513,8 @@ namespace Algorithms
 
 
                 // Walks backward and drops a row equal in X, Y and Z to the row after it, keeping
-                // the later row. Repeated points produced by backtracking collapse to one.
+                // the later row. Repeated points produced by backtracking collapse to one, which is
+                // returning only when both were.
                 for (int i = point_tracer.Rows.Count - 1; i >= 0; i--)
                 {
                     var new_row = copy_result_tree.NewRow();
@@ -1537,6 +1538,11 @@ namespace Algorithms
 
                         if (toward_w == nextward_w && toward_h == nextward_h && toward_z == nextward_z)
                         {
+                            // A cut row stays a cut when its returning repeat is the one kept.
+                            if (!(bool)point_tracer.Rows[i]["Returning"])
+                            {
+                                copy_result_tree.Rows[copy_result_tree.Rows.Count - 1]["Returning"] = false;
+                            }
                             continue;
                         }
                     }
@@ -1882,8 +1888,8 @@ namespace Algorithms
                         // z_raise_hight and crossing directly. When the lift is cheaper, or the
                         // pass is a laser pass, the run is replaced by a lift, a travel and a
                         // lowering. Laser passes get only the travel.
-                        res_route = Math.Sqrt(Math.Pow(return_being_dist_w, 2) + Math.Sqrt(Math.Pow(return_being_dist_h, 2))) * file_trans_prop.x_y_move_speed * file_trans_prop.pixel_to_abslute_length_ratio + return_being_dist_z * file_trans_prop.z_lower_speed;
-                        res_add = Math.Sqrt(Math.Pow(return_end_pos_w - return_being_pos_w, 2) + Math.Sqrt(Math.Pow(return_end_pos_h - return_being_pos_h, 2))) * file_trans_prop.x_y_move_speed * file_trans_prop.pixel_to_abslute_length_ratio + ((file_trans_prop.z_raise_hight - (return_being_pos_z + return_end_pos_z))) * file_trans_prop.z_lower_speed;
+                        res_route = Math.Sqrt(Math.Pow(return_being_dist_w, 2) + Math.Pow(return_being_dist_h, 2)) * file_trans_prop.x_y_move_speed * file_trans_prop.pixel_to_abslute_length_ratio + return_being_dist_z * file_trans_prop.z_lower_speed;
+                        res_add = Math.Sqrt(Math.Pow(return_end_pos_w - return_being_pos_w, 2) + Math.Pow(return_end_pos_h - return_being_pos_h, 2)) * file_trans_prop.x_y_move_speed * file_trans_prop.pixel_to_abslute_length_ratio + ((file_trans_prop.z_raise_hight - (return_being_pos_z + return_end_pos_z))) * file_trans_prop.z_lower_speed;
 
 
 
@@ -2290,7 +2296,7 @@ namespace Algorithms
             if (now_h != this_layer.GetLength(0) - 1 && this_layer[now_h + 1, now_w] < 0 && this_layer[now_h + 1, now_w] <= now_hight)
             {
 
-                double now_dist_new = Math.Sqrt(Math.Pow(file_trans_prop.x_center - (now_w - 1), 2) + Math.Pow(file_trans_prop.y_center - (now_h +1), 2));
+                double now_dist_new = Math.Sqrt(Math.Pow(file_trans_prop.x_center - now_w, 2) + Math.Pow(file_trans_prop.y_center - (now_h +1), 2));
                 move_direction = 2;
                 now_dist = now_dist_new;
                 now_hight = this_layer[now_h + 1, now_w];
@@ -2476,6 +2482,7 @@ namespace Algorithms
 
             // 画像に保存
             bmp.Save(output_path);
+            bmp.Dispose();
 
 
 
