@@ -298,7 +298,7 @@ namespace CSVNC_Converter
                                 ds.Columns.Add("Y", Type.GetType("System.Int32"));
                                 ds.Columns.Add("dist", Type.GetType("System.Double"));
 
-                                double max_dist = double.MinValue;
+                                double max_dist = double.MaxValue;
                                 long hp_count = 0;
                                 // Finds remaining cells, scanning each column of blocks before
                                 // moving on; hp_count counts them for the progress message.
@@ -316,9 +316,9 @@ namespace CSVNC_Converter
                                             // Distance from the last stop point, taken as the
                                             // square root of the summed axis offsets.
                                             double dist = Math.Sqrt((double)(Math.Abs(first_w - now_point_w) + Math.Abs(first_h - now_point_h)));
-                                            // A row is kept only when its distance beats every
-                                            // earlier one, so the table's rows grow in distance.
-                                            if (max_dist < dist)
+                                            // A row is kept only when it is nearer than every
+                                            // earlier one, so the table's rows shrink in distance.
+                                            if (dist < max_dist)
                                             {
                                                 DataRow dr = ds.NewRow();
                                                 dr["X"] = first_w;
@@ -343,8 +343,8 @@ namespace CSVNC_Converter
                                 {
                                     Console.WriteLine("Remaining quantity : " + hp_count);
 
-                                    // Because the rows grow in distance, the minimum is the first
-                                    // row added, the first remaining cell the scan reached.
+                                    // The smallest distance is the remaining cell nearest the
+                                    // last stop.
                                     DataRow[] DR = ds.Select("dist = MIN(dist)");
 
 
@@ -394,7 +394,7 @@ namespace CSVNC_Converter
                     ds.Columns.Add("Y", Type.GetType("System.Int32"));
                     ds.Columns.Add("dist", Type.GetType("System.Double"));
 
-                    double max_dist = double.MinValue;
+                    double max_dist = double.MaxValue;
                     long hp_count = 0;
                     for (int w = 0; w < active_prop.width; w++)
                     {
@@ -408,7 +408,7 @@ namespace CSVNC_Converter
                                 int first_h = h;
 
                                 double dist = Math.Sqrt((double)(Math.Abs(first_w - now_point_w) + Math.Abs(first_h - now_point_h)));
-                                if (max_dist < dist)
+                                if (dist < max_dist)
                                 {
                                     DataRow dr = ds.NewRow();
                                     dr["X"] = first_w;
@@ -432,8 +432,7 @@ namespace CSVNC_Converter
                     {
                         Console.WriteLine("Remaining quantity : " + hp_count);
 
-                        // The first row added is the first remaining cell in scan order, since
-                        // later rows only have larger distances.
+                        // The smallest distance is the remaining cell nearest the last stop.
                         DataRow[] DR = ds.Select("dist = MIN(dist)");
 
 
