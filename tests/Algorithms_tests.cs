@@ -77,6 +77,23 @@ namespace Tests
         }
 
         [Fact]
+        public void Roughing_a_block_with_a_raised_cell_cuts_no_deeper_than_its_cells()
+        {
+            var grid = new double[8, 8];
+            for (int h = 0; h < 4; h++) for (int w = 0; w < 4; w++) grid[h, w] = -1;
+            grid[3, 3] = 3;
+            var props = Props(Helpers.New_folder());
+            props.width = props.height = props.width_length_mm = 8;
+            props.one_pass_depth = 1;
+            props.Roughing = true;
+            props.Roughing_value = 4;
+
+            var lines = Result(props, "_result", grid);
+            Assert.Contains(lines, l => l.StartsWith("G01 ") && l.Contains("Z-1.0000"));
+            Assert.DoesNotContain(lines, l => l.Contains("Z-2.0000"));
+        }
+
+        [Fact]
         public void Laser_pointing_fires_and_waits_at_each_point_and_writing_uses_M04()
         {
             var props = Props(Helpers.New_folder());

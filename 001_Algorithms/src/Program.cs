@@ -145,6 +145,11 @@ namespace Algorithms
 
                                 }
                             }
+                            // A cell above 0 leaves nothing in the block to rough off.
+                            if (max > 0)
+                            {
+                                max = 0;
+                            }
                             min_array[h, w] = max;
                             max_array[h, w] = min;
 
