@@ -40,7 +40,7 @@ namespace Tests
         static Form Window(string path)
         {
             var form = new NCGrbl_Converter.Main_manu();
-            Helpers.Field<TextBox>(form, "input_pic").Text = path;
+            Helpers.Field<TextBox>(form, "input_file").Text = path;
             Helpers.Field<TextBox>(form, "save_folder").Text = "/data/out";
             return form;
         }
@@ -71,12 +71,12 @@ namespace Tests
             var form = Window("");
             var data = new DataObject(DataFormats.FileDrop, new[] { "/data/dropped.nc" });
             var enter = new DragEventArgs(data, 0, 0, 0, DragDropEffects.Copy, DragDropEffects.None);
-            Helpers.Call(form.GetType(), "Main_manu_DragDrop", form, form, enter);
-            Helpers.Call(form.GetType(), "input_pic_DragDrop", form, form, new DragEventArgs(data, 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy));
+            Helpers.Call(form.GetType(), "Main_manu_DragEnter", form, form, enter);
+            Helpers.Call(form.GetType(), "input_file_DragDrop", form, form, new DragEventArgs(data, 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy));
 
             Assert.True(form.AllowDrop);
             Assert.Equal(DragDropEffects.Copy, enter.Effect);
-            Assert.Equal("/data/dropped.nc", Helpers.Field<TextBox>(form, "input_pic").Text);
+            Assert.Equal("/data/dropped.nc", Helpers.Field<TextBox>(form, "input_file").Text);
         }
     }
 }

@@ -9,7 +9,7 @@ namespace CSVNC_Converter
         private System.Windows.Forms.TextBox save_folder;
         private System.Windows.Forms.Label label8;
         private System.Windows.Forms.Label label1;
-        private System.Windows.Forms.TextBox input_pic;
+        private System.Windows.Forms.TextBox input_file;
         private System.Windows.Forms.NumericUpDown CSV_width_length_mm;
         private System.Windows.Forms.Label labelCSV_width_length_mm;
         private System.Windows.Forms.NumericUpDown one_pass_depth;
@@ -48,7 +48,7 @@ namespace CSVNC_Converter
             this.save_folder = new System.Windows.Forms.TextBox();
             this.label8 = new System.Windows.Forms.Label();
             this.label1 = new System.Windows.Forms.Label();
-            this.input_pic = new System.Windows.Forms.TextBox();
+            this.input_file = new System.Windows.Forms.TextBox();
             this.CSV_width_length_mm = new System.Windows.Forms.NumericUpDown();
             this.labelCSV_width_length_mm = new System.Windows.Forms.Label();
             this.one_pass_depth = new System.Windows.Forms.NumericUpDown();
@@ -132,12 +132,12 @@ namespace CSVNC_Converter
             this.label1.TabIndex = 53;
             this.label1.Text = "CSV_file_path";
             // 
-            // input_pic
+            // input_file
             // 
-            this.input_pic.Location = new System.Drawing.Point(155, 25);
-            this.input_pic.Name = "input_pic";
-            this.input_pic.Size = new System.Drawing.Size(337, 19);
-            this.input_pic.TabIndex = 1;
+            this.input_file.Location = new System.Drawing.Point(155, 25);
+            this.input_file.Name = "input_file";
+            this.input_file.Size = new System.Drawing.Size(337, 19);
+            this.input_file.TabIndex = 1;
             // 
             // labelCSV_width_length_mm
             // 
@@ -317,7 +317,7 @@ namespace CSVNC_Converter
             this.Controls.Add(this.save_folder);
             this.Controls.Add(this.label8);
             this.Controls.Add(this.label1);
-            this.Controls.Add(this.input_pic);
+            this.Controls.Add(this.input_file);
             this.Controls.Add(this.labelCSV_width_length_mm);
             this.Controls.Add(this.CSV_width_length_mm);
             this.Controls.Add(this.labelone_pass_depth);

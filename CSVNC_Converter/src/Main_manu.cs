@@ -32,7 +32,7 @@ namespace CSVNC_Converter
 
             if (dialog.ShowDialog() == DialogResult.OK)
             {
-                input_pic.Text = dialog.FileName;
+                input_file.Text = dialog.FileName;
             }
         }
 
@@ -42,14 +42,14 @@ namespace CSVNC_Converter
         /// </summary>
         private void Start_Click(object sender, EventArgs e)
         {
-            if (!input_pic.Text.Contains(".csv"))
+            if (!input_file.Text.Contains(".csv"))
             {
                 MessageBox.Show("CSVファイルを選択してください．");
             }
             else
             {
                 Program.analyze_props this_prop = new Program.analyze_props();
-                this_prop.CSV_file_path = input_pic.Text;
+                this_prop.CSV_file_path = input_file.Text;
                 this_prop.output_folder_path = save_folder.Text;
                 this_prop.CSV_width_length_mm = (int)CSV_width_length_mm.Value;
                 this_prop.one_pass_depth = (double)one_pass_depth.Value;

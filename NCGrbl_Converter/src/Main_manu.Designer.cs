@@ -12,7 +12,7 @@ namespace NCGrbl_Converter
         private System.Windows.Forms.TextBox save_folder;
         private System.Windows.Forms.Label label8;
         private System.Windows.Forms.Label label1;
-        private System.Windows.Forms.TextBox input_pic;
+        private System.Windows.Forms.TextBox input_file;
         /// <summary>
         /// 使用中のリソースをすべてクリーンアップします。
         /// </summary>
@@ -41,7 +41,7 @@ namespace NCGrbl_Converter
             this.save_folder = new System.Windows.Forms.TextBox();
             this.label8 = new System.Windows.Forms.Label();
             this.label1 = new System.Windows.Forms.Label();
-            this.input_pic = new System.Windows.Forms.TextBox();
+            this.input_file = new System.Windows.Forms.TextBox();
             this.SuspendLayout();
             // 
             // Start
@@ -99,13 +99,13 @@ namespace NCGrbl_Converter
             this.label1.TabIndex = 53;
             this.label1.Text = "変換するNCプログラム";
             // 
-            // input_pic
+            // input_file
             // 
-            this.input_pic.Location = new System.Drawing.Point(155, 25);
-            this.input_pic.Name = "input_pic";
-            this.input_pic.Size = new System.Drawing.Size(337, 19);
-            this.input_pic.TabIndex = 1;
-            this.input_pic.DragDrop += new System.Windows.Forms.DragEventHandler(this.input_pic_DragDrop);
+            this.input_file.Location = new System.Drawing.Point(155, 25);
+            this.input_file.Name = "input_file";
+            this.input_file.Size = new System.Drawing.Size(337, 19);
+            this.input_file.TabIndex = 1;
+            this.input_file.DragDrop += new System.Windows.Forms.DragEventHandler(this.input_file_DragDrop);
             // 
             // Main_manu
             // 
@@ -119,13 +119,13 @@ namespace NCGrbl_Converter
             this.Controls.Add(this.save_folder);
             this.Controls.Add(this.label8);
             this.Controls.Add(this.label1);
-            this.Controls.Add(this.input_pic);
+            this.Controls.Add(this.input_file);
             this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
             this.Name = "Main_manu";
             this.Text = "NCGrbl_converter";
             this.Load += new System.EventHandler(this.Main_manu_Load);
-            this.DragDrop += new System.Windows.Forms.DragEventHandler(this.input_pic_DragDrop);
-            this.DragEnter += new System.Windows.Forms.DragEventHandler(this.Main_manu_DragDrop);
+            this.DragDrop += new System.Windows.Forms.DragEventHandler(this.input_file_DragDrop);
+            this.DragEnter += new System.Windows.Forms.DragEventHandler(this.Main_manu_DragEnter);
             this.ResumeLayout(false);
             this.PerformLayout();
 

@@ -27,8 +27,7 @@ namespace NCGrbl_Converter
             /*ダイアログを表示し、選択してもらった結果がOKだった場合のみ以下の処理を行う 分からなかったらネットで調べて*/
             if (dialog.ShowDialog() == DialogResult.OK)
             {
-                string SelectedPath = dialog.SelectedPath;
-                save_folder.Text = SelectedPath;
+                save_folder.Text = dialog.SelectedPath;
             }
         }
 
@@ -43,8 +42,7 @@ namespace NCGrbl_Converter
             /*ダイアログを表示し、選択してもらった結果がOKだった場合のみ以下の処理を行う 分からなかったらネットで調べて*/
             if (dialog.ShowDialog() == DialogResult.OK)
             {
-                string FileName = dialog.FileName;
-                input_pic.Text = FileName;
+                input_file.Text = dialog.FileName;
             }
         }
 
@@ -56,7 +54,7 @@ namespace NCGrbl_Converter
         {
             // Any path containing ".nc" anywhere passes this check, and the save folder is not
             // checked at all.
-            if (!input_pic.Text.Contains(".nc"))
+            if (!input_file.Text.Contains(".nc"))
             {
                 MessageBox.Show("NCプログラムを選択してください．");
             }
@@ -64,7 +62,7 @@ namespace NCGrbl_Converter
             {
                 Algorithms.analyze_props this_prop= new Algorithms.analyze_props();
                 this_prop.nc_rewrite_mode = true;
-                this_prop.analize_file_path = input_pic.Text;
+                this_prop.analize_file_path = input_file.Text;
                 this_prop.output_folder_path = save_folder.Text;
                 // The Tag is left unset when validation fails, so a caller can tell a cancelled
                 // form from a started one.
@@ -78,7 +76,7 @@ namespace NCGrbl_Converter
 
         }
 
-        private void input_pic_DragDrop(object sender, DragEventArgs e)
+        private void input_file_DragDrop(object sender, DragEventArgs e)
         {
             //取得したデータが、ファイルドロップならばtrue
             if (!e.Data.GetDataPresent(DataFormats.FileDrop)) return;
@@ -92,11 +90,11 @@ namespace NCGrbl_Converter
             {
                 // With several files dropped, each overwrites the box, so only the last path in
                 // the drop order is kept.
-                input_pic.Text = file;
+                input_file.Text = file;
             }
         }
 
-        private void Main_manu_DragDrop(object sender, DragEventArgs e)
+        private void Main_manu_DragEnter(object sender, DragEventArgs e)
         {
             if (e.Data.GetDataPresent(DataFormats.FileDrop)) e.Effect = DragDropEffects.Copy;
 

@@ -88,8 +88,7 @@ namespace NCGrbl_Converter
                         {
                             int str_start_index = str_line_data.IndexOf("(");
                             int str_end_index = str_line_data.LastIndexOf(")");
-                            string need_remove_str = "";
-                            need_remove_str = str_line_data.Substring(str_start_index, str_end_index + 1 - str_start_index);
+                            string need_remove_str = str_line_data.Substring(str_start_index, str_end_index + 1 - str_start_index);
                             str_line_data = str_line_data.Replace(need_remove_str, "");
                         }
                         #endregion
@@ -230,11 +229,10 @@ namespace NCGrbl_Converter
                         if (now_line.Contains("WHILE"))
                         {
                             #region WHLILE
-                            int repeat_number = 0;
                             // "WHILE[cond]DOn": the text after "DO" picks the slot n used by the
                             // matching "ENDn".
                             string[] sp = now_line.Split(new string[] { "DO" }, StringSplitOptions.None);
-                            repeat_number = int.Parse(sp[1]);
+                            int repeat_number = int.Parse(sp[1]);
                             // END jumps back to this index, and lcb++ resumes at the first body
                             // line. The condition is tested here first and again at END.
                             while_start[repeat_number] = lcb;
@@ -293,8 +291,7 @@ namespace NCGrbl_Converter
                                 due_ex_str = variable_to_num(due_ex_str);
                             }
 
-                            bool conditional_statement_result = false;
-                            conditional_statement_result = string_to_num.string_conditional_exp_calc(due_ex_str);
+                            bool conditional_statement_result = string_to_num.string_conditional_exp_calc(due_ex_str);
                             if (!conditional_statement_result)
                             {
                                 break;
@@ -351,8 +348,7 @@ namespace NCGrbl_Converter
                             }
 
 
-                            bool result = false;
-                            result = string_to_num.string_conditional_exp_calc(str);
+                            bool result = string_to_num.string_conditional_exp_calc(str);
 
                             if (result)
                             {
@@ -554,8 +550,6 @@ namespace NCGrbl_Converter
 
             find_a_number_list = new int[spread_string_find_a_number];
 
-            insert_str = "";
-            search_index = 0;
             for (int i = 0; i < (spread_string_find_a_number); i++)
             {
                 string variebol_num = "";

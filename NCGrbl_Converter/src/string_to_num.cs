@@ -139,9 +139,7 @@ namespace NCGrbl_Converter
             // "<>".
             conditional_due_ex_str_0 = conditional_due_ex_str_0.Replace("==", "=").Replace("!=", "<>");
 
-            var aaa = conditional_due_ex_str_0.Calc<bool>(forward_value, back_value);
-
-            return aaa;
+            return conditional_due_ex_str_0.Calc<bool>(forward_value, back_value);
         }
 
         /// <summary>
@@ -159,8 +157,7 @@ namespace NCGrbl_Converter
                 str = NCGrbl_converter.variable_to_num(str);
             }
 
-            string output_str = Arithmetic_calclater(str);
-            return output_str;
+            return Arithmetic_calclater(str);
         }
 
         /// <summary>
@@ -233,8 +230,7 @@ namespace NCGrbl_Converter
                     break;
             }
             // Results are always returned with four decimals.
-            string output_str = calc_function_result.ToString("F4");
-            return output_str;
+            return calc_function_result.ToString("F4");
         }
 
         /// <summary>
@@ -254,26 +250,25 @@ namespace NCGrbl_Converter
             // the next occurrence.
             if (operater_location == 0)
             {
-                int i999 = int.MaxValue;
+                int next_index = int.MaxValue;
 
-                for (i999 = 1; i999 < (input_str.Length - search_operarter.Length); i999++)
+                for (next_index = 1; next_index < (input_str.Length - search_operarter.Length); next_index++)
                 {
-                    string comp = input_str.Substring(i999, search_operarter.Length);
+                    string comp = input_str.Substring(next_index, search_operarter.Length);
                     if (comp == search_operarter)
                     {
-                        operater_location = i999;//2つ目の演算子の位置，見当たらなかったら-1
+                        operater_location = next_index;//2つ目の演算子の位置，見当たらなかったら-1
                         break;
                     }
                 }
-                if (i999 == (input_str.Length - search_operarter.Length))
+                if (next_index == (input_str.Length - search_operarter.Length))
                 {
                     operater_location = -1;
                 }
             }
             #endregion
 
-            int ending_operater_location = 0;
-            ending_operater_location = operater_location + search_operarter.Length - 1;
+            int ending_operater_location = operater_location + search_operarter.Length - 1;
             string wait_output_str = "";
             double get_forward_value = double.NaN;
             double get_back_value = double.NaN;
@@ -287,9 +282,9 @@ namespace NCGrbl_Converter
                 for (int i = operater_location - 1; i >= 0; i--)
                 {
                     double num_test = 0.0;
-                    string wtf_substr = input_str.Substring(i, Math.Abs(operater_location - i));
-                    bool isnum_test = double.TryParse(wtf_substr, out num_test);
-                    if (!isnum_test && wtf_substr.Substring(0, 1) != "-")
+                    string term_str = input_str.Substring(i, Math.Abs(operater_location - i));
+                    bool isnum_test = double.TryParse(term_str, out num_test);
+                    if (!isnum_test && term_str.Substring(0, 1) != "-")
                     {
                         i++;
                         forward_str = input_str.Substring(i, operater_location - i);
@@ -298,21 +293,21 @@ namespace NCGrbl_Converter
                     }
                     else if (isnum_test && i == 0)
                     {
-                        forward_str = wtf_substr;
-                        get_forward_value = double.Parse(wtf_substr);
+                        forward_str = term_str;
+                        get_forward_value = double.Parse(term_str);
                         break;
                     }
                 }
                 for (int i = ending_operater_location + 1; i < input_str.Length; i++)
                 {
                     double num_test = 0.0;
-                    string wtf_substr = input_str.Substring(ending_operater_location + 1, Math.Abs(ending_operater_location - i));
-                    bool isnum_test = double.TryParse(wtf_substr, out num_test);
+                    string term_str = input_str.Substring(ending_operater_location + 1, Math.Abs(ending_operater_location - i));
+                    bool isnum_test = double.TryParse(term_str, out num_test);
                     bool isnum_test2 = true;
                     // A lone "-" just after the operator is a sign, not the end of the operand.
-                    if (wtf_substr.Substring(0, 1) == "-")
+                    if (term_str.Substring(0, 1) == "-")
                     {
-                        if (wtf_substr.Length <= 1)
+                        if (term_str.Length <= 1)
                         {
                             isnum_test2 = false;
                         }
@@ -326,8 +321,8 @@ namespace NCGrbl_Converter
                     }
                     else if (isnum_test && i == input_str.Length - 1)
                     {
-                        back_str = wtf_substr;
-                        get_back_value = double.Parse(wtf_substr);
+                        back_str = term_str;
+                        get_back_value = double.Parse(term_str);
                         break;
                     }
                 }
