@@ -26,7 +26,7 @@ namespace CSVNC_Converter
             file_trans_prop.height = dt_input.Rows.Count;
             // Millimetres per grid column. For example, 100 mm across 200 columns gives 0.5 mm per
             // column.
-            file_trans_prop.pixel_to_abslute_length_ratio = (double)file_trans_prop.width_length_mm / (double)file_trans_prop.width;
+            file_trans_prop.pixel_to_abslute_length_ratio = (double)file_trans_prop.width_length_mm / file_trans_prop.width;
             double[,] input_data = new double[file_trans_prop.height, file_trans_prop.width];
 
             for (int h = 0; h < dt_input.Rows.Count; h++)
@@ -46,11 +46,8 @@ namespace CSVNC_Converter
                 input_data = Algorithms.Program.tool_diamater_comp_method(input_data, file_trans_prop);
             }
 
-            DataTable dt_out = new DataTable();
             Console.WriteLine("analyzing...");
 
-            byte[,] binary_input = new byte[input_data.GetLength(0), input_data.GetLength(1)];
-            int resolution = (int)file_trans_prop.pixel_to_abslute_length_ratio;
             Algorithms.Program.hight_array_to_nc_program(input_data, file_trans_prop, "_result");
         }
 
@@ -61,8 +58,7 @@ namespace CSVNC_Converter
         /// </summary>
         private static void hight_array_to_nc_program(double[,] hight_array, Algorithms.analyze_props input_prop, string output_file_name)
         {
-            Algorithms.analyze_props work_prop = new Algorithms.analyze_props();
-            work_prop = input_prop.Clone();
+            Algorithms.analyze_props work_prop = input_prop.Clone();
             // A laser result uses an unlimited per-pass depth, so each point is reached in a
             // single pass.
             if (output_file_name == "_laser_result")
@@ -78,11 +74,11 @@ namespace CSVNC_Converter
                     work_height_array[h, w] = hight_array[h, w];
                 }
             }
-            double[,] binary_input = new double[work_height_array.GetLength(0), work_height_array.GetLength(1)];
+            double[,] absolute_hight_array = new double[work_height_array.GetLength(0), work_height_array.GetLength(1)];
             // Both arrays have the same shape, and Array.Copy copies a 2D array in row-major
             // order, so every element is copied.
-            Array.Copy(work_height_array, binary_input, work_height_array.Length);
-            double[,] cut_mark = new double[binary_input.GetLength(0), binary_input.GetLength(1)];
+            Array.Copy(work_height_array, absolute_hight_array, work_height_array.Length);
+            double[,] cut_mark = new double[absolute_hight_array.GetLength(0), absolute_hight_array.GetLength(1)];
 
             ///roughing start
             if (work_prop.Roughing)
@@ -91,12 +87,10 @@ namespace CSVNC_Converter
                 // 2 mm at 0.5 mm per cell gives 4, so the passes run at block sizes 4 and then 2.
                 int resolution_max = (int)Math.Ceiling(work_prop.Roughing_value / work_prop.pixel_to_abslute_length_ratio);
 
-                Algorithms.analyze_props work_prop2 = new Algorithms.analyze_props();
-                work_prop2 = input_prop.Clone();
+                Algorithms.analyze_props work_prop2 = input_prop.Clone();
                 work_prop2.pixel_to_abslute_length_ratio = work_prop.Roughing_value;
 
                 //間引き処理
-                double original_resolution = work_prop.pixel_to_abslute_length_ratio;
                 // Each pass halves the block size. The loop stops before 1 because full resolution
                 // is left to the fine pass.
                 for (int resolution = resolution_max; resolution > 1; resolution /= 2)
@@ -109,12 +103,12 @@ namespace CSVNC_Converter
                     // Millimetres per coarse cell, with the leftover columns counted as a fraction
                     // of a block. For example, 10 columns at block size 4 gives width_max 2 and a
                     // remainder of 2, so the ratio is width_length_mm / 2.5.
-                    double pixel_to_abslute_length_ratio_int = work_prop.width_length_mm / ((double)width_max + ((double)width_amari / (double)resolution));
+                    double pixel_to_abslute_length_ratio_int = work_prop.width_length_mm / (width_max + ((double)width_amari / resolution));
 
                     Console.WriteLine("resolution = " + resolution + ", Rough_value = " + pixel_to_abslute_length_ratio_int);
 
                     double[,] roughing_height_array_low_resolution = new double[height_max, width_max];
-                    double[,] roughing_height_array_high_resolution = new double[height_max, width_max];
+                    double[,] roughing_cut_mark_low_resolution = new double[height_max, width_max];
                     // 区画内の最大値と最小値を洗い出す
                     for (int w = 0; w < width_max - 1; w++)
                     {
@@ -130,23 +124,22 @@ namespace CSVNC_Converter
                                 {
                                     // Take the highest remaining height in the block, so the rough
                                     // cut never goes below any point inside it.
-                                    double work_0 = binary_input[q, p];
-                                    if (work_max < work_0)
+                                    double cell_height = absolute_hight_array[q, p];
+                                    if (work_max < cell_height)
                                     {
-                                        work_max = work_0;
+                                        work_max = cell_height;
                                     }
 
                                     // Take the lowest cut_mark in the block.
-                                    double work_1 = cut_mark[q, p];
-                                    if (work_min > work_1)
+                                    double cell_cut_mark = cut_mark[q, p];
+                                    if (work_min > cell_cut_mark)
                                     {
-                                        work_min = work_1;
+                                        work_min = cell_cut_mark;
                                     }
                                 }
                             }
                             roughing_height_array_low_resolution[h, w] = work_max;
-                            roughing_height_array_high_resolution[h, w] = work_min;
-                            double work_2 = work_max + work_min;
+                            roughing_cut_mark_low_resolution[h, w] = work_min;
 
                             for (int p = resolution * w; p < resolution * (w + 1); p++)
                             {
@@ -156,7 +149,7 @@ namespace CSVNC_Converter
                                     // Later passes then see only the residual, and a cell stays
                                     // negative only while material is still left to cut below that
                                     // level.
-                                    binary_input[q, p] -= work_max;
+                                    absolute_hight_array[q, p] -= work_max;
                                     // The whole block records the same cut level, so the next,
                                     // finer pass starts from it.
                                     cut_mark[q, p] = work_min;
@@ -166,10 +159,8 @@ namespace CSVNC_Converter
                         }
                     }
 
-                    int roughing_width_max = width_max;
-                    int roughing_height_max = height_max;
-                    work_prop2.width = roughing_width_max;
-                    work_prop2.height = roughing_height_max;
+                    work_prop2.width = width_max;
+                    work_prop2.height = height_max;
                     work_prop2.pixel_to_abslute_length_ratio = pixel_to_abslute_length_ratio_int;
 
                     bool work_flag = true;
@@ -285,7 +276,7 @@ namespace CSVNC_Converter
                     {
                         for (int h = 0; h < work_prop.height - 1; h++)
                         {
-                            if (binary_input[h, w] < 0)
+                            if (absolute_hight_array[h, w] < 0)
                             {
                                 double dist = Math.Sqrt(Math.Abs(w - x_pointer) + Math.Abs(h - y_pointer));
 
@@ -316,7 +307,7 @@ namespace CSVNC_Converter
 
                     int return_work_x_pointer = 0;
                     int return_work_y_pointer = 0;
-                    List<string> work_points = Algorithms.Program.point_tracer(ref binary_input, maker_h, maker_w, work_prop, output_file_name, out return_work_y_pointer, out return_work_x_pointer);
+                    List<string> work_points = Algorithms.Program.point_tracer(ref absolute_hight_array, maker_h, maker_w, work_prop, output_file_name, out return_work_y_pointer, out return_work_x_pointer);
                     x_pointer = return_work_x_pointer;
                     y_pointer = return_work_y_pointer;
                     foreach (string val in work_points)

@@ -110,7 +110,7 @@ namespace CSVNC_Converter
             this_props.height = origin_dt.Rows.Count;
             // The CSV width in millimetres is spread over its columns, e.g. 100 mm over 200
             // columns gives 0.5 mm per cell.
-            this_props.pixel_to_abslute_length_ratio = (double)this_props.CSV_width_length_mm / (double)this_props.width;
+            this_props.pixel_to_abslute_length_ratio = (double)this_props.CSV_width_length_mm / this_props.width;
 
             double[,] hight_array = new double[this_props.height, this_props.width];
 
@@ -142,8 +142,7 @@ namespace CSVNC_Converter
         public static byte[] ImageToByteArray(Image img)
         {
             ImageConverter converter = new ImageConverter();
-            byte[] bytes = (byte[])converter.ConvertTo(img, typeof(byte[]));
-            return bytes;
+            return (byte[])converter.ConvertTo(img, typeof(byte[]));
         }
 
         /// <summary>
@@ -153,8 +152,7 @@ namespace CSVNC_Converter
         /// </summary>
         static void hight_array_to_nc_program(double[,] hight_array, analyze_props input_prop, string output_file_name)
         {
-            analyze_props active_prop = new analyze_props();
-            active_prop = input_prop.Clone();
+            analyze_props active_prop = input_prop.Clone();
 
             if (output_file_name == "_laser_result")
             {
@@ -164,19 +162,19 @@ namespace CSVNC_Converter
             // Each inner list is one script block: one rough layer or the final pass.
             List<List<string>> output_list = new List<List<string>>();
 
-            double[,] x10_array = new double[hight_array.GetLength(0), hight_array.GetLength(1)];
+            double[,] hight_array_copy = new double[hight_array.GetLength(0), hight_array.GetLength(1)];
             for (int i = 0; i < hight_array.GetLength(0); i++)
             {
                 for (int j = 0; j < hight_array.GetLength(1); j++)
                 {
-                    x10_array[i, j] = hight_array[i, j];
+                    hight_array_copy[i, j] = hight_array[i, j];
                 }
             }
 
             // Working copy that the roughing stage and the tracer overwrite as material is
             // removed.
-            double[,] absolute_hight_array = new double[x10_array.GetLength(0), x10_array.GetLength(1)];
-            Array.Copy(x10_array, absolute_hight_array, x10_array.Length);
+            double[,] absolute_hight_array = new double[hight_array_copy.GetLength(0), hight_array_copy.GetLength(1)];
+            Array.Copy(hight_array_copy, absolute_hight_array, hight_array_copy.Length);
 
             //removed_depth_array内のdoubleは削った深さ[mm]を示す。
             double[,] removed_depth_array = new double[absolute_hight_array.GetLength(0), absolute_hight_array.GetLength(1)];
@@ -187,9 +185,8 @@ namespace CSVNC_Converter
                 // Block edge in cells, e.g. Roughing_value 2 mm at 0.5 mm per cell gives 4. Blocks
                 // of 4, 3 and 2 cells are then cut in that order, and a value of 1 or less skips
                 // roughing.
-                int Roughing_range = (int)Math.Ceiling(active_prop.Roughing_value / (double)active_prop.pixel_to_abslute_length_ratio);
-                analyze_props rough_analize_props = new analyze_props();
-                rough_analize_props = input_prop.Clone();
+                int Roughing_range = (int)Math.Ceiling(active_prop.Roughing_value / active_prop.pixel_to_abslute_length_ratio);
+                analyze_props rough_analize_props = input_prop.Clone();
 
                 rough_analize_props.pixel_to_abslute_length_ratio = active_prop.Roughing_value;
 
@@ -197,15 +194,14 @@ namespace CSVNC_Converter
                 {
                     // Whole blocks that fit across the grid, e.g. width 202 with blocks of 4 gives
                     // 50 with remainder 2.
-                    int rough_width_pixel_count = (int)Math.Floor((double)active_prop.width / (double)range_recall);
+                    int rough_width_pixel_count = (int)Math.Floor((double)active_prop.width / range_recall);
                     int rough_width_pixel_remainder = active_prop.width % range_recall;
 
-                    int rough_height_pixel_count = (int)Math.Floor((double)active_prop.height / (double)range_recall);
-                    int rough_height_pixel_remainder = active_prop.height % range_recall;
+                    int rough_height_pixel_count = (int)Math.Floor((double)active_prop.height / range_recall);
 
                     // Millimetres per block, counting the partial block, e.g. 100 mm / (50 + 2/4)
                     // ≈ 1.98.
-                    double new_scale = (double)active_prop.CSV_width_length_mm / ((double)rough_width_pixel_count + (double)rough_width_pixel_remainder / (double)range_recall);
+                    double new_scale = (double)active_prop.CSV_width_length_mm / (rough_width_pixel_count + (double)rough_width_pixel_remainder / range_recall);
 
                     Console.WriteLine("resolution = " + range_recall + ", Rough_value = " + new_scale);
 
@@ -315,7 +311,7 @@ namespace CSVNC_Converter
 
                                             // Distance from the last stop point, taken as the
                                             // square root of the summed axis offsets.
-                                            double dist = Math.Sqrt((double)(Math.Abs(first_w - now_point_w) + Math.Abs(first_h - now_point_h)));
+                                            double dist = Math.Sqrt(Math.Abs(first_w - now_point_w) + Math.Abs(first_h - now_point_h));
                                             // A row is kept only when it is nearer than every
                                             // earlier one, so the table's rows shrink in distance.
                                             if (dist < max_dist)
@@ -407,7 +403,7 @@ namespace CSVNC_Converter
                                 int first_w = w;
                                 int first_h = h;
 
-                                double dist = Math.Sqrt((double)(Math.Abs(first_w - now_point_w) + Math.Abs(first_h - now_point_h)));
+                                double dist = Math.Sqrt(Math.Abs(first_w - now_point_w) + Math.Abs(first_h - now_point_h));
                                 if (dist < max_dist)
                                 {
                                     DataRow dr = ds.NewRow();
@@ -493,9 +489,9 @@ namespace CSVNC_Converter
             // Pulls the overshoot back to 0 and returns the same amount to the removed depth.
             if (absolute_array[next_h, next_w] > 0)
             {
-                double plas = Math.Abs(absolute_array[next_h, next_w]);
-                absolute_array[next_h, next_w] -= plas;
-                removed_array[next_h, next_w] += plas;
+                double overshoot = Math.Abs(absolute_array[next_h, next_w]);
+                absolute_array[next_h, next_w] -= overshoot;
+                removed_array[next_h, next_w] += overshoot;
             }
 
             return removed_array[next_h, next_w];
@@ -536,9 +532,8 @@ namespace CSVNC_Converter
 
             if (!(this_mem.file_trans_prop.one_pass_depth == double.MaxValue))
             {
-                double Z = absolute_hight_array[start_h, start_w];
                 // The plunge depth is the depth removed after cutting the start cell once.
-                Z = count_removed_plain(ref absolute_hight_array, ref removed_height_array, start_h, start_w, ref this_mem);
+                double Z = count_removed_plain(ref absolute_hight_array, ref removed_height_array, start_h, start_w, ref this_mem);
 
                 string F_num = "F" + this_mem.file_trans_prop.z_lower_speed.ToString();
                 string move_b = "G01 Z " + Z.ToString("F4") + F_num;
