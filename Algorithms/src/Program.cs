@@ -22,8 +22,7 @@ namespace Algorithms
         public static byte[] ImageToByteArray(System.Drawing.Image img)
         {
             ImageConverter converter = new ImageConverter();
-            byte[] result = (byte[])converter.ConvertTo(img, typeof(byte[]));
-            return result;
+            return (byte[])converter.ConvertTo(img, typeof(byte[]));
         }
 
 
@@ -41,9 +40,7 @@ namespace Algorithms
         /// <param name="output_file_name"></param>
         public static void hight_array_to_nc_program(double[,] hight_array ,analyze_props input_prop , string output_file_name )
         {
-            var file_trans_prop = new analyze_props();
-
-            file_trans_prop = input_prop.Clone();
+            var file_trans_prop = input_prop.Clone();
             bool isNotSeparation = true;
 
             if (file_trans_prop.Roughing) 
@@ -90,11 +87,8 @@ namespace Algorithms
                 // 8, 4 and 2.
                 int resolution_box = (int)Math.Ceiling( file_trans_prop.Roughing_value/ file_trans_prop.pixel_to_abslute_length_ratio);
 
-                analyze_props parm_set = new analyze_props();
-                parm_set =input_prop.Clone();
+                analyze_props parm_set =input_prop.Clone();
                 parm_set.pixel_to_abslute_length_ratio = file_trans_prop.Roughing_value;
-
-                double last_pixel_abs_ratio = file_trans_prop.pixel_to_abslute_length_ratio;
 
                 // resolution_box の半分に削り落とす、最小値 + resolution_box が 終点 
                 for (int resolution = resolution_box; resolution >1;  resolution /= 2)
@@ -104,20 +98,19 @@ namespace Algorithms
                     // Pixels left over after whole blocks are counted as a fraction of a block in
                     // new_ratios. For example, a width of 100 with blocks of 8 gives 12 + 4/8 =
                     // 12.5 blocks.
-                    int loop_width = (int)Math.Floor((double)file_trans_prop.width / (double)resolution);
+                    int loop_width = (int)Math.Floor((double)file_trans_prop.width / resolution);
                     int suju_width = file_trans_prop.width % resolution;
 
-                    int loop_height = (int)Math.Floor((double)file_trans_prop.height / (double)resolution);
-                    int suju_height = file_trans_prop.height % resolution;
+                    int loop_height = (int)Math.Floor((double)file_trans_prop.height / resolution);
 
 
-                    double new_ratios = file_trans_prop.width_length_mm / (loop_width+(double)suju_width/(double)resolution); 
+                    double new_ratios = file_trans_prop.width_length_mm / (loop_width+(double)suju_width/resolution); 
 
                     Console.WriteLine("resolution = "+resolution.ToString() + ", Rough_value = "+ new_ratios.ToString());
 
 
-                    double[,] min_array = new double[loop_height, loop_width];
-                    double[,] max_array = new double[loop_height, loop_width]; 
+                    double[,] rough_array = new double[loop_height, loop_width];
+                    double[,] rough_array_min = new double[loop_height, loop_width]; 
                     
 
                     for (int w = 0; w < loop_width-1; w++)
@@ -150,11 +143,9 @@ namespace Algorithms
                             {
                                 max = 0;
                             }
-                            min_array[h, w] = max;
-                            max_array[h, w] = min;
+                            rough_array[h, w] = max;
+                            rough_array_min[h, w] = min;
 
-
-                            double max_min_kasan = max+ min;
 
                             // Every pixel of the block has the block's value taken off
                             // minus_array. Finer passes and the final pass then only see what is
@@ -177,7 +168,7 @@ namespace Algorithms
                     parm_set.pixel_to_abslute_length_ratio = new_ratios;
 
 
-                    // Each pass traces min_array until no negative cell remains, tracing from the
+                    // Each pass traces rough_array until no negative cell remains, tracing from the
                     // remaining cell nearest the last position.
                     bool isRough = true;
                     while (isRough)
@@ -210,7 +201,7 @@ namespace Algorithms
                                 {
                                     for (int h = 0; h < parm_set.height - 1; h++)
                                     {
-                                        if (min_array[h, w] < 0)
+                                        if (rough_array[h, w] < 0)
                                         {
 
 
@@ -252,7 +243,7 @@ namespace Algorithms
 
                                     var return_height = 0;
                                     var return_width = 0;
-                                    var inserter = point_tracer(ref min_array, ny, nx, parm_set, output_file_name, out return_height, out return_width);
+                                    var inserter = point_tracer(ref rough_array, ny, nx, parm_set, output_file_name, out return_height, out return_width);
 
                                     last_height = return_height;
                                     last_width = return_width;
@@ -381,8 +372,7 @@ namespace Algorithms
 
             nc_list.Insert(0, prop_list);
 
-            System.Data.DataTable nc_tbl = new System.Data.DataTable();
-            nc_tbl = list_list_to_datatable(nc_list);
+            var nc_tbl = list_list_to_datatable(nc_list);
 
             // The name puts a space before ".nc". Other tools that look for this file must use the
             // same name.
@@ -538,10 +528,10 @@ namespace Algorithms
 
             // The region's centroid is stored in file_trans_prop, which is shared with the caller.
             // can_move_dirction reads it as x_center and y_center.
-            var sum_x = dt.Compute("Avg (X)", null);
-            file_trans_prop.x_center = double.Parse(sum_x.ToString());
-            var sum_y = dt.Compute("Avg (Y)", null);
-            file_trans_prop.y_center = double.Parse(sum_y.ToString());
+            var avg_x = dt.Compute("Avg (X)", null);
+            file_trans_prop.x_center = double.Parse(avg_x.ToString());
+            var avg_y = dt.Compute("Avg (Y)", null);
+            file_trans_prop.y_center = double.Parse(avg_y.ToString());
 
 
 
@@ -549,7 +539,7 @@ namespace Algorithms
             // Points are chunked in row-major order into islands of particle_size points each,
             // rounded up. For example, 250 points with a size of 100 give 3 tables holding 100,
             // 100 and 50.
-            var island_count = (int)Math.Ceiling((double)dt.Rows.Count / (double)island_border);
+            var island_count = (int)Math.Ceiling((double)dt.Rows.Count / island_border);
             var adder_dt = new DataTable[island_count];
             for (int add_tbl = 0; add_tbl < island_count; add_tbl++)
             {
@@ -563,7 +553,7 @@ namespace Algorithms
                 var new_row = adder_dt[index].NewRow();
                 for (int col = 0; col < dt.Columns.Count; col++)
                 {
-                    new_row[col] = (double)dt.Rows[row][col];
+                    new_row[col] = dt.Rows[row][col];
                 }
                 adder_dt[index].Rows.Add(new_row);
             }
@@ -631,9 +621,7 @@ namespace Algorithms
                 // below. The depth is reset to Double.MaxValue at the end of the island.
                 if (isPointing)
                 {
-                    double sss = absolute_hight_array.Cast<double>().Min();
-                    double saber_xd = 1000000;
-                    file_trans_prop.one_pass_depth = saber_xd;
+                    file_trans_prop.one_pass_depth = 1000000;
                 }
 
 
@@ -817,13 +805,12 @@ namespace Algorithms
                 var next_h = 0;
                 // Starts at the same sentinel used later to detect that no next depth was found.
                 // It must be replaced before the first recorded move.
-                var next_z = new decimal(-1,-1,-1,false,0);
+                var next_z = decimal.MaxValue;
 
 
                 var next_point_row = 0;
 
-                var select_max = "";
-                select_max = "DESC";
+                var select_max = "DESC";
 
 
                 // Picks the start as the point with the largest edge distance, taking the highest
@@ -898,7 +885,7 @@ namespace Algorithms
 
                 var isLoop_contlol = true;
 
-                var isMeg = false;
+                var isNothingDeeper = false;
                 var pass_per_row = point_tbl.Copy();
                 while (isLoop_contlol)
                 {
@@ -953,7 +940,7 @@ namespace Algorithms
                     {
                         
                         //  nc ファイルの軌跡記録
-                        if (next_z == new decimal(-1,-1,-1,false,0))
+                        if (next_z == decimal.MaxValue)
                         {
                             throw new Exception();
                         }
@@ -961,8 +948,7 @@ namespace Algorithms
                         nc_reader["X"] = next_w;
                         nc_reader["Y"] = next_h;
                         nc_reader["Z"] = next_z;
-                        bool copy_returning = loop_return;
-                        nc_reader["Returning"] = copy_returning;
+                        nc_reader["Returning"] = loop_return;
 
 
                         point_tracer.Rows.Add(nc_reader);
@@ -974,7 +960,6 @@ namespace Algorithms
                             var tree_count = result_tree.Count();
                             var past_tree = result_tree[tree_count - 1];
                             var tree_reader = past_tree.NewRow();
-                            tree_reader = past_tree.NewRow();
 
                             tree_reader["X"] = next_w;
                             tree_reader["Y"] = next_h;
@@ -1029,18 +1014,17 @@ namespace Algorithms
 
 
 
-                            // After a backtracking step, isMeg latches once no remaining point
-                            // lies at or below the current depth. From then on, dead ends
-                            // backtrack instead of searching for a deeper layer, until isMeg is
-                            // cleared in the else branch below.
-                            if (!isMeg)
+                            // After a backtracking step, isNothingDeeper latches once no
+                            // remaining point lies at or below the current depth. From then on,
+                            // dead ends backtrack instead of searching for a deeper layer, until
+                            // isNothingDeeper is cleared in the else branch below.
+                            if (!isNothingDeeper)
                             {
 
                                 if (loop_return && !isPointing)
                                 {
                                     var hit_res = "Z <= " + next_z.ToString();
-                                    var res = pass_per_row.Clone();
-                                    res = pass_per_row.Copy();
+                                    var res = pass_per_row.Copy();
 
       
 
@@ -1049,7 +1033,7 @@ namespace Algorithms
 
                                     if (res.Select(hit_res).Count() == 0)
                                     {
-                                        isMeg = true;
+                                        isNothingDeeper = true;
                                     }
 
 
@@ -1073,13 +1057,11 @@ namespace Algorithms
 
                                 var loop_next = false;
                                 bool only_horizontal_clean_isTarget = false;
-                                var res2 = pass_per_row.Clone();
+                                var res2 = pass_per_row.Copy();
                                 var qurstr1 = "X >= " + (next_w-1).ToString();
                                 var qurstr2 = "X <= " + (next_w + 1).ToString();
                                 var qurstr3 = "Y >= " + (next_h - 1).ToString();
                                 var qurstr4 = "Y <= " + (next_h + 1).ToString();
-
-                                res2 = pass_per_row.Copy();
 
 
 
@@ -1098,30 +1080,30 @@ namespace Algorithms
 
 
 
-                                foreach (DataRow resVlow in res2.Rows)
+                                foreach (DataRow res2_row in res2.Rows)
                                 {
                                     // Goes straight down at the same cell when an unpassed layer
                                     // at least one_pass_depth deeper exists. The down move is
                                     // written to point_tracer directly and marks loop_next, so the
                                     // neighbor search below is skipped for this step.
-                                    if (int.Parse(resVlow["X"].ToString()) == next_w && int.Parse(resVlow["Y"].ToString()) == next_h && (decimal)resVlow["Z"] <= next_z - (decimal)file_trans_prop.one_pass_depth && !(bool)resVlow["Passed"]) 
+                                    if (int.Parse(res2_row["X"].ToString()) == next_w && int.Parse(res2_row["Y"].ToString()) == next_h && (decimal)res2_row["Z"] <= next_z - (decimal)file_trans_prop.one_pass_depth && !(bool)res2_row["Passed"]) 
                                     {
-                                        next_z = (decimal)resVlow["Z"];
+                                        next_z = (decimal)res2_row["Z"];
                                         loop_next = true;
 
 
                                         //  nc ファイルの軌跡記録
-                                        var nc_reraDr = point_tracer.NewRow();
-                                        nc_reraDr["X"] = resVlow["X"];
-                                        nc_reraDr["Y"] = resVlow["Y"];
-                                        nc_reraDr["Z"] = resVlow["Z"];
-                                        nc_reraDr["Returning"] = false;
-                                        point_tracer.Rows.Add(nc_reraDr);
+                                        var nc_down_row = point_tracer.NewRow();
+                                        nc_down_row["X"] = res2_row["X"];
+                                        nc_down_row["Y"] = res2_row["Y"];
+                                        nc_down_row["Z"] = res2_row["Z"];
+                                        nc_down_row["Returning"] = false;
+                                        point_tracer.Rows.Add(nc_down_row);
 
 
-                                        next_w = int.Parse(resVlow["X"].ToString());
-                                        next_h = int.Parse(resVlow["Y"].ToString());
-                                        next_z = (decimal)resVlow["Z"];
+                                        next_w = int.Parse(res2_row["X"].ToString());
+                                        next_h = int.Parse(res2_row["Y"].ToString());
+                                        next_z = (decimal)res2_row["Z"];
                                     }
                                 }
 
@@ -1144,12 +1126,12 @@ namespace Algorithms
                                     dir_tbl.Columns.Add("Z");
                                     dir_tbl.Columns.Add("Priority", Type.GetType("System.Int32"));
 
-                                    foreach (DataRow linner_dr in res2.Rows)
+                                    foreach (DataRow inner_dr in res2.Rows)
                                     {
-                                        var inner_w = (int)((decimal)linner_dr["X"]);
-                                        var inner_h = (int)((decimal)linner_dr["Y"]);
-                                        var inner_z = (decimal)linner_dr["Z"];
-                                        var isPass = (bool)linner_dr["Passed"];
+                                        var inner_w = (int)((decimal)inner_dr["X"]);
+                                        var inner_h = (int)((decimal)inner_dr["Y"]);
+                                        var inner_z = (decimal)inner_dr["Z"];
+                                        var isPass = (bool)inner_dr["Passed"];
 
 
                                         // Accepts an unpassed 8-neighbor at the same depth, at
@@ -1196,9 +1178,8 @@ namespace Algorithms
                                             // example, an edge distance of 6 gives 6 straight and
                                             // 2 diagonal, so inner points are cut first and
                                             // straight moves win ties.
-                                            var isPriorit = 0;
-                                            isPriorit = int.Parse(linner_dr["Distance_form_Edge"].ToString());
-                                            if (isPriorit == 0)
+                                            var priority = int.Parse(inner_dr["Distance_form_Edge"].ToString());
+                                            if (priority == 0)
                                             {
                                                 Console.WriteLine();
                                             }
@@ -1216,14 +1197,14 @@ namespace Algorithms
                                             }
                                             if (isDiagonal)
                                             {
-                                                isPriorit -= 4;
+                                                priority -= 4;
                                             }
 
                                             var dir_adder = dir_tbl.NewRow();
                                             dir_adder["X"] = inner_w;
                                             dir_adder["Y"] = inner_h;
                                             dir_adder["Z"] = inner_z;
-                                            dir_adder["Priority"] = isPriorit;
+                                            dir_adder["Priority"] = priority;
 
                                             dir_tbl.Rows.Add(dir_adder);
 
@@ -1245,8 +1226,7 @@ namespace Algorithms
                                     {
  
 
-                                        var sort_max = "";
-                                        sort_max = "DESC";
+                                        var sort_max = "DESC";
 
 
                                         var dirKing = dir_tbl.Select("","Priority " + sort_max);
@@ -1377,11 +1357,8 @@ namespace Algorithms
 
 
                                     only_horizontal_clean_isTarget = false;
-                                    var res3 = pass_per_row.Clone();
+                                    var res3 = pass_per_row.Copy();
                                     var hit_res2 = "Z <= " + next_z.ToString();
-
-
-                                    res3 = pass_per_row.Copy();
                                     if (res3.Select(hit_res2).Count() == 0)
                                     {
                                         only_horizontal_clean_isTarget = true;
@@ -1408,7 +1385,7 @@ namespace Algorithms
                                 // remains, no same-level neighbor is left, or the pass is a laser
                                 // pass. Popping the last row of the newest tree moves the head
                                 // back one step and marks the next recorded move as a return.
-                                if (result_tree_count >= 2 && (isMeg || only_horizontal_clean_isTarget || isPointing))
+                                if (result_tree_count >= 2 && (isNothingDeeper || only_horizontal_clean_isTarget || isPointing))
                                 {
                                     var past_tree = result_tree[result_tree_count - 1];
                                     var last_row = past_tree.Rows.Count - 1;
@@ -1437,7 +1414,7 @@ namespace Algorithms
                                     // at the current cell to continue with. If nothing matches,
                                     // next_z keeps the sentinel and the block below moves the
                                     // leftovers into a new island.
-                                    var max_z = new decimal(-1,-1,-1,false,0);
+                                    var max_z = decimal.MaxValue;
                                     foreach (DataRow trans_across_dr in pass_per_row.Rows)
                                     {
                                         var judge_w = int.Parse(trans_across_dr["X"].ToString());
@@ -1460,17 +1437,17 @@ namespace Algorithms
                                     next_z = max_z;
 
        
-                                    isMeg = false;
+                                    isNothingDeeper = false;
                                 }
 
 
 
                                 // When the search above found no unpassed deeper layer at this
-                                // cell, next_z stays at the sentinel decimal(-1,-1,-1,false,0).
+                                // cell, next_z stays at the sentinel decimal.MaxValue.
                                 // Every unpassed point is then moved out of point_tbl into the
                                 // last island table, so a later iteration of the outer foreach
                                 // handles it as a separate island.
-                                if (next_z == new decimal(-1,-1,-1,false,0) )
+                                if (next_z == decimal.MaxValue )
                                 {
 
                                     for (int i = point_tbl.Rows.Count-1; 0<= i; i--)
@@ -1701,16 +1678,16 @@ namespace Algorithms
 
 
                                         var sort_pass_row = pass_tbl.NewRow();
-                                        var y = false;
+                                        var isPastMiddle = false;
                                         if (now >= last)
                                         {
-                                            y = true;
+                                            isPastMiddle = true;
                                         }
 
 
                                         var isPass_skip = false;
                                         //  同じ点に戻る場合は虚数経路の省略が出来る
-                                        if (y == false)
+                                        if (isPastMiddle == false)
                                         {
                                             if (
                                             (decimal)judge_virsin_path.Rows[now]["X"] == (decimal)judge_virsin_path.Rows[last]["X"] &&
@@ -1724,7 +1701,7 @@ namespace Algorithms
                                         }
 
 
-                                        if (y || isPass_skip)
+                                        if (isPastMiddle || isPass_skip)
                                         {
                                             sort_pass_row["X"] = judge_virsin_path.Rows[now]["X"];
                                             sort_pass_row["Y"] = judge_virsin_path.Rows[now]["Y"];
@@ -1887,14 +1864,12 @@ namespace Algorithms
                     {
                         isHit = false;
 
-                        var res_route = 0.0;
-                        var res_add = 0.0;
                         // Compares the cost of retracing the run with the cost of lifting to
                         // z_raise_hight and crossing directly. When the lift is cheaper, or the
                         // pass is a laser pass, the run is replaced by a lift, a travel and a
                         // lowering. Laser passes get only the travel.
-                        res_route = Math.Sqrt(Math.Pow(return_being_dist_w, 2) + Math.Pow(return_being_dist_h, 2)) * file_trans_prop.x_y_move_speed * file_trans_prop.pixel_to_abslute_length_ratio + return_being_dist_z * file_trans_prop.z_lower_speed;
-                        res_add = Math.Sqrt(Math.Pow(return_end_pos_w - return_being_pos_w, 2) + Math.Pow(return_end_pos_h - return_being_pos_h, 2)) * file_trans_prop.x_y_move_speed * file_trans_prop.pixel_to_abslute_length_ratio + ((file_trans_prop.z_raise_hight - (return_being_pos_z + return_end_pos_z))) * file_trans_prop.z_lower_speed;
+                        var res_route = Math.Sqrt(Math.Pow(return_being_dist_w, 2) + Math.Pow(return_being_dist_h, 2)) * file_trans_prop.x_y_move_speed * file_trans_prop.pixel_to_abslute_length_ratio + return_being_dist_z * file_trans_prop.z_lower_speed;
+                        var res_add = Math.Sqrt(Math.Pow(return_end_pos_w - return_being_pos_w, 2) + Math.Pow(return_end_pos_h - return_being_pos_h, 2)) * file_trans_prop.x_y_move_speed * file_trans_prop.pixel_to_abslute_length_ratio + ((file_trans_prop.z_raise_hight - (return_being_pos_z + return_end_pos_z))) * file_trans_prop.z_lower_speed;
 
 
 
@@ -1979,14 +1954,14 @@ namespace Algorithms
                 result_tbl_for_reward.Rows[0]["phi"] = 0;
                 for (int i = 0; i < result_tbl_for_reward.Rows.Count; i++)
                 {
-                    var hig_w2 = int.Parse(result_tbl_for_reward.Rows[i]["X"].ToString());
-                    var hig_h2 = int.Parse(result_tbl_for_reward.Rows[i]["Y"].ToString());
+                    var cell_w = int.Parse(result_tbl_for_reward.Rows[i]["X"].ToString());
+                    var cell_h = int.Parse(result_tbl_for_reward.Rows[i]["Y"].ToString());
 
 
 
 
                     //  実際の値を割り当てる
-                    absolute_hight_array[hig_h2, hig_w2] = (double)(0);
+                    absolute_hight_array[cell_h, cell_w] = 0;
                     result_tbl_for_reward.Rows[i]["X"] = double.Parse(result_tbl_for_reward.Rows[i]["X"].ToString()) * file_trans_prop.pixel_to_abslute_length_ratio;
                     result_tbl_for_reward.Rows[i]["Y"] = double.Parse(result_tbl_for_reward.Rows[i]["Y"].ToString()) * file_trans_prop.pixel_to_abslute_length_ratio;
 
@@ -1994,9 +1969,9 @@ namespace Algorithms
 
                     if (i == 0) continue;
 
-                    var d1_1 = ((decimal)(judge_virsin_path.Rows[i]["X"]) - (decimal)(judge_virsin_path.Rows[i - 1]["X"]));
-                    var d2_1 = ((decimal)judge_virsin_path.Rows[i]["Y"] - (decimal)judge_virsin_path.Rows[i - 1]["Y"]);
-                    var d3_1 = ((decimal)judge_virsin_path.Rows[i]["Z"] - (decimal)judge_virsin_path.Rows[i - 1]["Z"]);
+                    var dx = ((decimal)(judge_virsin_path.Rows[i]["X"]) - (decimal)(judge_virsin_path.Rows[i - 1]["X"]));
+                    var dy = ((decimal)judge_virsin_path.Rows[i]["Y"] - (decimal)judge_virsin_path.Rows[i - 1]["Y"]);
+                    var dz = ((decimal)judge_virsin_path.Rows[i]["Z"] - (decimal)judge_virsin_path.Rows[i - 1]["Z"]);
 
 
 
@@ -2004,13 +1979,13 @@ namespace Algorithms
 
 
                     //  実際の値を用いてNCコードを記録する
-                    result_tbl_for_reward.Rows[i]["theta"] = Math.Atan2((double)d2_1, (double)d1_1);
+                    result_tbl_for_reward.Rows[i]["theta"] = Math.Atan2((double)dy, (double)dx);
 
                     // The taper is the distance of the scaled point from the origin, not the step
                     // length, so phi only approximates the step's slope.
                     var taper = Math.Sqrt(Math.Pow(double.Parse(result_tbl_for_reward.Rows[i]["X"].ToString()), 2) + Math.Pow(double.Parse(result_tbl_for_reward.Rows[i]["Y"].ToString()), 2));
 
-                    result_tbl_for_reward.Rows[i]["phi"] = Math.Atan2((double)d3_1, taper);
+                    result_tbl_for_reward.Rows[i]["phi"] = Math.Atan2((double)dz, taper);
 
                 }
 
@@ -2024,41 +1999,40 @@ namespace Algorithms
 
 
 
-                var cmb4 = "G00";
-                var ccw1 = double.Parse(result_tbl_for_reward.Rows[0]["X"].ToString());
-                var ccw2 = double.Parse(result_tbl_for_reward.Rows[0]["Y"].ToString());
-                var ccw3 = "X" + ccw1.ToString("F4");
-                var ccw4 = "Y" + ccw2.ToString("F4");
-                var ccw_all = cmb4 + " " + ccw3 + " " + ccw4;
-                nc_row_list.Add(ccw_all);
+                var rapid = "G00";
+                var start_x = double.Parse(result_tbl_for_reward.Rows[0]["X"].ToString());
+                var start_y = double.Parse(result_tbl_for_reward.Rows[0]["Y"].ToString());
+                var start_x_word = "X" + start_x.ToString("F4");
+                var start_y_word = "Y" + start_y.ToString("F4");
+                var rapid_to_start = rapid + " " + start_x_word + " " + start_y_word;
+                nc_row_list.Add(rapid_to_start);
 
 
 
-                var cmb1 = "";
+                var spindle_on = "";
                 // The pointing pass never turns the laser on here. The writing pass uses M04 and
                 // skips the initial Z plunge, and milling uses M03 and plunges to the first Z.
                 if (output_file_name != "_laser_pointing_result")
                 {
-                    cmb1 = "M03";
+                    spindle_on = "M03";
 
                     if (output_file_name == "_laser_writing_result")
                     {
-                        cmb1 = "M04";
+                        spindle_on = "M04";
                     }
 
-                    var cmb2 = "S" + file_trans_prop.spindle_rpm.ToString();
-                    nc_row_list.Add(cmb1 + " " + cmb2);
-                    var ccw6 = absolute_hight_array[start_h, start_w];
-                    ccw6 = double.Parse(result_tbl_for_reward.Rows[0]["Z"].ToString());
-                    var ccw7 = "F" + file_trans_prop.z_lower_speed.ToString();
+                    var spindle_speed = "S" + file_trans_prop.spindle_rpm.ToString();
+                    nc_row_list.Add(spindle_on + " " + spindle_speed);
+                    var start_z = double.Parse(result_tbl_for_reward.Rows[0]["Z"].ToString());
+                    var plunge_feed = "F" + file_trans_prop.z_lower_speed.ToString();
 
 
-                    var ccw11 = "G01 Z " + ccw6.ToString("F4") + ccw7;
+                    var plunge = "G01 Z " + start_z.ToString("F4") + plunge_feed;
                     if (output_file_name== "_laser_writing_result")
                     {
-                        ccw11 = "";
+                        plunge = "";
                     }
-                    nc_row_list.Add(ccw11);
+                    nc_row_list.Add(plunge);
 
 
                 }
@@ -2100,16 +2074,15 @@ namespace Algorithms
                         {
                             if (output_file_name == "_laser_pointing_result")
                             {
-                                var cmb_for_poiter1 = "M03";
-                                var cmb_for_poiter2 = "S" + file_trans_prop.spindle_rpm.ToString();
+                                var laser_on = "M03";
                                 // The pointing laser fires at each point, using S for power as the
                                 // negated depth, holding G04 for laser_stop_time, then turning off
                                 // with M05.
                                 double pointing_z = -double.Parse(temp_dr["Z"].ToString());
-                                cmb_for_poiter2 = "S" + pointing_z;
-                                nc_row_list.Add(cmb_for_poiter1 + " " + cmb_for_poiter2);
-                                var cmb_for_poiter3 = "G04 P" + file_trans_prop.laser_stop_time.ToString();
-                                nc_row_list.Add(cmb_for_poiter3);
+                                var laser_power = "S" + pointing_z;
+                                nc_row_list.Add(laser_on + " " + laser_power);
+                                var dwell = "G04 P" + file_trans_prop.laser_stop_time.ToString();
+                                nc_row_list.Add(dwell);
                                 nc_row_list.Add("M05");
                             }
                         }
@@ -2117,18 +2090,18 @@ namespace Algorithms
 
 
 
-                    var cmd1 = "G01";
-                    var cmd2 = double.Parse(temp_dr["X"].ToString());
-                    var cmd3 = double.Parse(temp_dr["Y"].ToString());
-                    var cmd4 = double.Parse(temp_dr["Z"].ToString());
+                    var move = "G01";
+                    var x = double.Parse(temp_dr["X"].ToString());
+                    var y = double.Parse(temp_dr["Y"].ToString());
+                    var z = double.Parse(temp_dr["Z"].ToString());
                     if (isPointing)
                     {
-                        cmd4 = 0;
+                        z = 0;
                     }
-                    var cmd5 = "X" + cmd2.ToString("F4");
-                    var cmd6 = "Y" + cmd3.ToString("F4");
-                    var cmd7 = "Z" + cmd4.ToString("F4");
-                    var cmd8 = "F" + file_trans_prop.x_y_move_speed.ToString();
+                    var x_word = "X" + x.ToString("F4");
+                    var y_word = "Y" + y.ToString("F4");
+                    var z_word = "Z" + z.ToString("F4");
+                    var feed_word = "F" + file_trans_prop.x_y_move_speed.ToString();
                     var taper = double.Parse(temp_dr["phi"].ToString());
 
 
@@ -2136,10 +2109,10 @@ namespace Algorithms
                     // the XY feed.
                     if (taper<0 && !isPointing)
                     {
-                        cmd8 =  "F" + file_trans_prop.z_lower_speed.ToString();
+                        feed_word =  "F" + file_trans_prop.z_lower_speed.ToString();
                     }
 
-                    var all_cmd = cmd1 + " " + cmd5 + " " + cmd6 + " " + cmd7 + " " + cmd8;
+                    var all_cmd = move + " " + x_word + " " + y_word + " " + z_word + " " + feed_word;
                     nc_row_list.Add(all_cmd);
                 }
 
@@ -2147,9 +2120,7 @@ namespace Algorithms
 
 
 
-                var cmc5 = "M05";
-                var cmc6 = "S0";
-                nc_row_list.Add(cmc5 + " " + cmc6);
+                nc_row_list.Add("M05 S0");
 
 
                 if (!isPointing)
@@ -2521,7 +2492,7 @@ namespace Algorithms
                 Console.Write(string.Format("Tool diameter correction in progress. {0} / {1}", h, input_arr.GetLength(0)));
                 for (int w = 0; w < input_arr.GetLength(1); w++)
                 {
-                    bool isLoopish = false;
+                    bool isNearEdge = false;
 
                     double diff_x1 = Math.Abs(h);
                     double diff_x2 = Math.Abs(h - input_arr.GetLength(0));
@@ -2536,11 +2507,11 @@ namespace Algorithms
                     // of the tool would not fit inside the image.
                     if (diag_diff < dist_from_max)
                     {
-                        isLoopish = true;
+                        isNearEdge = true;
                     }
 
 
-                    if (isLoopish)
+                    if (isNearEdge)
                     {
                         out_put_arr[h, w] = 0;
                     }
@@ -2625,9 +2596,9 @@ namespace Algorithms
             {
                 foreach (var str in inner_list)
                 {
-                    var es3_com_drow = output_tbl.NewRow();
-                    es3_com_drow[0] = str;
-                    output_tbl.Rows.Add(es3_com_drow);
+                    var nc_line_row = output_tbl.NewRow();
+                    nc_line_row[0] = str;
+                    output_tbl.Rows.Add(nc_line_row);
                 }
             }
 
