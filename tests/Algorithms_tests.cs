@@ -164,6 +164,17 @@ namespace Tests
             var result = Algorithms.Program.tool_diamater_comp_method(grid, new analyze_props { tool_diamater = 8, pixel_to_abslute_length_ratio = 2 });
             var result_002 = CSVNC_Converter.Program.tool_diamater_comp_method(grid, new CSVNC_Converter.Program.analyze_props { tool_diamater = 8, pixel_to_abslute_length_ratio = 2 });
             Assert.Equal(new double[] { 0, 0, 0, 0 }, new[] { result[3, 3], result[8, 8], result_002[3, 3], result_002[8, 8] });
+
+            // A radius under one or two cells is rounded up: the tool still covers its own cell.
+            var pocket = new double[12, 12];
+            for (int h = 2; h < 5; h++) for (int w = 2; w < 7; w++) pocket[h, w] = -1;
+            var cells = new double[] { 1, 3 }.SelectMany(tool =>
+            {
+                var library = Algorithms.Program.tool_diamater_comp_method(pocket, new analyze_props { tool_diamater = tool, pixel_to_abslute_length_ratio = 1 });
+                Assert.Equal(library, CSVNC_Converter.Program.tool_diamater_comp_method(pocket, new CSVNC_Converter.Program.analyze_props { tool_diamater = tool, pixel_to_abslute_length_ratio = 1 }));
+                return new[] { library[3, 4], library[2, 2] };
+            }).ToArray();
+            Assert.Equal(new double[] { -1, -1, -1, 0 }, cells);
         }
 
         [Fact]

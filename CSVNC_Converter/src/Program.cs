@@ -735,7 +735,7 @@ namespace CSVNC_Converter
 
             // Tool radius in cells, e.g. 3 mm diameter at 0.5 mm per cell gives 3.
             double tool_rad_in = this_prop.tool_diamater / this_prop.pixel_to_abslute_length_ratio / 2;
-            int scan_range = (int)tool_rad_in;
+            int scan_range = (int)Math.Ceiling(tool_rad_in);
             for (int y = 0; y < input_arr.GetLength(0); y++)
             {
                 Console.WriteLine(String.Format("Tool diameter correction in progress. {0} / {1}", y, input_arr.GetLength(0)));
